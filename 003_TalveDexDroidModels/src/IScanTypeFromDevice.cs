@@ -1,0 +1,10 @@
+using Android.Content;
+
+namespace TalveDex.Droid.Models
+{
+    public interface IScanTypeFromDevice
+    {
+        int GetScanTypeInt(Intent intent);
+        string GetValue(Intent intent);
+    }
+}

@@ -1,0 +1,48 @@
+using Android.Graphics;
+using TalveDex.Interfaces;
+using System;
+using System.IO;
+
+namespace TalveDex.Droid.Models
+{
+    public class ImageResizer : IImageResizer
+    {
+        public byte[] ResizeImage(byte[] imageData, int greaterSide)
+        {
+            var originalBitmap = BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length);
+            if (originalBitmap == null) return null;
+
+
+            decimal originalHeight = decimal.Parse(originalBitmap.Height.ToString()),
+                originalWidth = decimal.Parse(originalBitmap.Width.ToString());
+
+            if (originalHeight < greaterSide && originalWidth < greaterSide)
+                return imageData;
+
+            int newHeight, newWidth;
+
+
+            if (originalHeight >= originalWidth) // height is greater side
+            {
+                newHeight = greaterSide;
+                var newWidthFull =
+                    Math.Floor(originalWidth / originalHeight * (decimal) greaterSide);
+                newWidth = int.Parse(newWidthFull.ToString());
+            }
+            else // width is greater side
+            {
+                newWidth = greaterSide;
+                newHeight = int.Parse(Math.Floor(originalHeight / originalWidth * (decimal) greaterSide).ToString());
+            }
+
+
+            var resizedBitmap = Bitmap.CreateScaledBitmap(originalBitmap, newWidth, newHeight, false);
+
+            using (var memStream = new MemoryStream())
+            {
+                resizedBitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, memStream);
+                return memStream.ToArray();
+            }
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using TalveDex.Utils;
+using Rg.Plugins.Popup.Services;
+
+namespace TalveDex.Droid.Models
+{
+    public class OtgScanner
+    {
+        private static string Prefix => Config.OtgPreffix
+            .Replace("\\n", "\n")
+            .Replace("\\r", "\r")
+            .Replace("\\t", "\t");
+
+        private static string Suffix => Config.OtgSuffix
+            .Replace("\\n", "\n")
+            .Replace("\\r", "\r")
+            .Replace("\\t", "\t");
+
+
+        private bool IsBusy { get; set; }
+        private string Message { get; set; } = string.Empty;
+        private string TemporaryPrefixRead { get; set; } = string.Empty;
+
+        public bool Read(string key, out string readOutput)
+        {
+            readOutput = null;
+            StartReading(key);
+            if (IsBusy) Message += key;
+            StopReading();
+            if (IsBusy) return true;
+            readOutput = Message.TrimStart(Prefix.ToCharArray());
+
+            if (!string.IsNullOrEmpty(readOutput))
+                Message = string.Empty;
+
+            return IsBusy;
+        }
+
+        private void StartReading(string Key)
+        {
+            if (IsBusy) return;
+
+            TemporaryPrefixRead += Key;
+
+            if (TemporaryPrefixRead.Length > Prefix.Length)
+                TemporaryPrefixRead = string.Empty;
+
+            if (TemporaryPrefixRead != Prefix) return;
+            TemporaryPrefixRead = string.Empty;
+            IsBusy = true;
+            Message = string.Empty;
+        }
+
+        private void StopReading()
+        {
+            if (!IsBusy || !Message.EndsWith(Suffix)) return;
+
+            Message = Message.TrimEnd(Suffix.ToCharArray());
+            IsBusy = false;
+        }
+    }
+}

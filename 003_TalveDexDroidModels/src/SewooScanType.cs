@@ -1,0 +1,20 @@
+using Android.Content;
+using TalveDex.Droid.Models;
+using TalveDex.Models;
+
+namespace TalveDex.Droid.Models
+{
+    public class SewooScanType : IScanTypeFromDevice
+    {
+        public int GetScanTypeInt(Intent intent)
+        {
+            int data = intent.GetIntExtra("type", 0);
+            return BarcodeSymbologyPridarex.GetUniwersalSymbolBarcode(DeviceName.Sewoo, data);
+        }
+
+        public string GetValue(Intent intent)
+        {
+            return intent.GetStringExtra("value");
+        }
+    }
+}
