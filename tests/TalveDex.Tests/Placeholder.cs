@@ -1,0 +1,2 @@
+using Xunit;
+namespace TalveDex.Tests { public class Placeholder { [Fact] public void Runs() { } } }
