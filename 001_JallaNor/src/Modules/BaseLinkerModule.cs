@@ -156,11 +156,11 @@ namespace JallaNor.Modules
             }
         }
 
-        public static async Task<bool> CheckToken()
+        public static async Task<bool> CheckToken(string apiLink = "", string apiToken = "")
         {
             try
             {
-                var response = await PostAsync("getOrders", "");
+                var response = await PostAsync("getOrders", "", apiLink, apiToken);
                 var ordersResult = JsonConvert.DeserializeObject<BaseLinkerReponse>(response);
                 return ordersResult.Status == "SUCCESS";
             }

@@ -160,25 +160,25 @@ namespace JallaNor.Services
          return Connection.GetAllWithChildren<ProductImageInformation>(null, true);
       }
 
-      public async Task SaveProductImageInformations(IEnumerable<ProductImageInformation> informations)
+      public async Task SaveProductImageInformations(IEnumerable<ProductImageInformation> productImageInformations)
       {
-         await Task.Factory.StartNew(() => informations.ToList()
+         await Task.Factory.StartNew(() => productImageInformations.ToList()
             .ForEach(i => Connection.InsertOrReplaceWithChildren(i, true)));
       }
 
-      public async Task SaveProductImageInformation(ProductImageInformation information)
+      public async Task SaveProductImageInformation(ProductImageInformation productImageInformation)
       {
-         await Task.Factory.StartNew(() => Connection.InsertOrReplaceWithChildren(information, true));
+         await Task.Factory.StartNew(() => Connection.InsertOrReplaceWithChildren(productImageInformation, true));
       }
 
-      public async Task DeleteProductImageInformation(ProductImageInformation information)
+      public async Task DeleteProductImageInformation(ProductImageInformation productImageInformation)
       {
-         await Task.Factory.StartNew(() => Connection.Delete(information, true));
+         await Task.Factory.StartNew(() => Connection.Delete(productImageInformation, true));
       }
 
-      public async Task DeleteProductImageInformations(IEnumerable<ProductImageInformation> informations)
+      public async Task DeleteProductImageInformations(IEnumerable<ProductImageInformation> productImageInformations)
       {
-         await Task.Factory.StartNew(() => informations.ToList()
+         await Task.Factory.StartNew(() => productImageInformations.ToList()
             .ForEach(i => Connection.Delete(i, true)));
       }
    }

@@ -83,7 +83,7 @@ namespace TalveDex.MVVM.Pages
             SelectProduct(product);
             // A successful scan selects the product and applies a change with ChangeGatherValue's
             // default value of 1.
-            ChangeActionOfGatherValue(TypeOfChangingGatherValue.Add);
+            ChangeActionOfGatherValue(TypeOfChangingGatherValue.Plus);
         }
         #endregion Implements IScannerPage
 

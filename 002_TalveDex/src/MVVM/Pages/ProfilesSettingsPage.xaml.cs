@@ -82,7 +82,7 @@ namespace TalveDex.MVVM.Pages
                 // Any exception from the check is reported as a connection error, and a false
                 // result is reported as bad credentials.
                 isCorrectToken = await Tools.OnLoadingPopup("Sprawdzanie autoryzacji...",
-                    async () => await BaseLinkerModule.CheckToken());
+                    async () => await BaseLinkerModule.CheckToken(newProfile.ApiLink, newProfile.ApiToken));
             }
             catch
             {

@@ -1,0 +1,9 @@
+namespace JallaNor.Model
+{
+    public enum TypeOfChangingGatherValue
+    {
+        Plus,
+        Minus,
+        Edit
+    }
+}

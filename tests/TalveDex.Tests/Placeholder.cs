@@ -1,2 +1,0 @@
-using Xunit;
-namespace TalveDex.Tests { public class Placeholder { [Fact] public void Runs() { } } }
