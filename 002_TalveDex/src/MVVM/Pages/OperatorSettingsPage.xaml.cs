@@ -2,7 +2,6 @@
  * Settings page whose XAML binds narrator, sync, image and scanner options to its page model; each
  * appearance builds a new page model, replacing the constructor's, as the binding context.
  */
-using TalveDex.MVVM.Base;
 using TalveDex.MVVM.PageModels;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;

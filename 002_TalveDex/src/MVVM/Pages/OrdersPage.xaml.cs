@@ -25,7 +25,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using FontAwesome;
 
 namespace TalveDex.MVVM.Pages
 {

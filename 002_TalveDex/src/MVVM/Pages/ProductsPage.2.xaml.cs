@@ -19,13 +19,18 @@ namespace TalveDex.MVVM.Pages
 { 
     public partial class ProductsPage : BasePage<ProductsPageModel>, IScannerPage
     {
+        private HideableToolbarItem CameraToolbarItem;
+        private TextEdit EditProductGatherValueTextEdit;
+        private DXPopup EditProductGatherValuePopup;
+        private DXCollectionView ProductsCollectionView;
+
         /// <summary>
         /// The middle edit column is sized Auto and bound to IsOrderExpanded, so while it is hidden
         /// the two Star columns for minus and plus split the row.
         /// </summary>
         private void InitializeComponent()
         {
-            SetBinding(Page.TitleProperty, "PickUpViewName");
+            this.SetBinding(Page.TitleProperty, "PickUpViewName");
 
             var approveToolbarItem = new ToolbarItem
             {
@@ -125,7 +130,7 @@ namespace TalveDex.MVVM.Pages
                 FieldName = "ProductName",
                 SortOrder = ColumnSortOrder.Descending
             });
-            ProductsCollectionView.ItemTemplate = new DataTemplate(LoadProductItemTemplate);
+            ProductsCollectionView.ItemTemplate = new DataTemplate(CreateProductView);
             rootLayout.Children.Add(ProductsCollectionView);
 
             var gatherValueGrid = new Grid

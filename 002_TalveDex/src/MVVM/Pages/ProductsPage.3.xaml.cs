@@ -3,7 +3,6 @@
  * resolved through the BindingContext, after loading the XAML layout so the list control exists.
  */
 using DevExpress.XamarinForms.CollectionView;
-using TalveDex.Base;
 using TalveDex.Interfaces;
 using TalveDex.MVVM.CustomControls;
 using TalveDex.MVVM.PageModels;
@@ -16,19 +15,8 @@ using Xamarin.Forms.Xaml;
 
 namespace TalveDex.MVVM.Pages;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class ProductsPage : BasePage<ProductsPageModel>, IScannerPage
 {
-    #region Konstruktory
-    public ProductsPage()
-    {
-        InitializeComponent();
-        // Must follow InitializeComponent, which creates ProductsCollectionView; binding before it
-        // would dereference null.
-        ApplyBindings();
-    }
-    #endregion
-
     #region Powiązania
     private void ApplyBindings()
     {

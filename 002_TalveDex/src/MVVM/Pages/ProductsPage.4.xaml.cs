@@ -9,7 +9,6 @@
 using DevExpress.XamarinForms.CollectionView;
 using TalveDex.Interfaces;
 using TalveDex.Models;
-using TalveDex.MVVM.Dialogs;
 using TalveDex.MVVM.PageModels;
 using TalveDex.MVVM.ViewModels;
 using System;
@@ -22,122 +21,8 @@ using Xamarin.Forms.Xaml;
 
 namespace TalveDex.MVVM.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductsPage : BasePage<ProductsPageModel>, IScannerPage
     {
-        public ProductsPage()
-        {
-            // InitializeComponent must run first, because the XAML-named controls used below are
-            // null until it creates them.
-            InitializeComponent();
-            // The switch's Command runs on each tap, so one handler applies both the on and the
-            // off state.
-            vsZaznaczSkanowane.Command = new Command(() => { CollectionViewSelection(); });
-            listView.PropertyChanged += ListView_PropertyChanged;
-
-            // Copies the page model's flag into the switch once, at construction; later changes to
-            // the flag do not reach the switch through this line.
-            vsShowAllOrders.IsToggled = PageModel.ShowAllOrders;
-        }
-
-        //w tej metodzie następuje manualne zwalnianie pamięci dla wszystkich elementów DataTemplate, ponieważ nie następuje to automatycznie kiedy lista się odświeża
-        //bez zwalniania tej pamięci ona w pewnym momencie znacznie się puchnie..
-        private void ListView_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
-        {
-            // Only a change of the data source triggers the cleanup; other property changes on the
-            // list are ignored.
-            if (e.PropertyName.Equals(CollectionView.DataSourceProperty.PropertyName))
-            {
-                // Only the visible items are unbound, and each is cast to ProductViewModel before
-                // its UnbindTemplate call.
-                foreach (var item in listView.VisibleItems)
-                {
-                    (item as ProductViewModel).UnbindTemplate();
-                }
-            }
-        }
-
-        /// <summary>
-        /// Passes the currently visible rows to the page model, so rows scrolled out of view are
-        /// not marked or unmarked by this call.
-        /// </summary>
-        private async void CollectionViewSelection()
-        {
-            // The IsToggled value is read after the tap, so it is the switch's new state that
-            // picks marking or unmarking.
-            if(vsZaznaczSkanowane.IsToggled)
-                PageModel.TurnOnRowsAsSelected(listView.VisibleItems);
-            else
-                PageModel.TurnOffRowsAsSelected(listView.VisibleItems);
-        }
-
-        /// <summary>
-        /// Ends the page's event subscriptions through RemSubscriptionForEvents when the scanner
-        /// popup closes.
-        /// </summary>
-        private void ScannerDialog_Closed(object sender, PopupClosedEventArgs e)
-        {
-            this.RemSubscriptionForEvents();
-        }
-
-        /// <summary>
-        /// Handles one scanned code. The order is fixed: the flash command runs with no parameter,
-        /// then the EAN text command gets the scanned text, then the vibration signals success.
-        /// Nothing here checks whether the code matched a product, so the vibration follows every
-        /// call.
-        /// </summary>
-        public void Scan(string text)
-        {
-            PageModel.FlashButton_OnClicked.Execute(null);
-            PageModel.EanEntryX_OnTextChanged.Execute(text);
-            VibrationHelper.VibrateAsOK();
-        }
-
-        /// <summary>
-        /// Asks for confirmation first and deletes the order only after a positive answer. The bool
-        /// tells the caller whether the deletion was carried out, so a declined prompt returns
-        /// false and leaves the page model untouched.
-        /// </summary>
-        public async Task<bool> DeleteOrder(string text)
-        {
-            if (await CloseWithoutResult("Czy na pewno chcesz usunąć zamówienie"))
-            {
-                PageModel.DeleteOrder(text);
-                return true;
-            }
-            return false;
-        }
-
-        /// <summary>
-        /// Replaces the tapped view's binding context with the page model's SelectedItem. The row's
-        /// own item, which is also bound to the CommandParameter, is not used here.
-        /// </summary>
-        private void ExpandOrders_OnTapped(object sender, EventArgs e)
-        {
-            (sender as View).BindingContext = PageModel.SelectedItem;
-        }
-
-        /// <summary>
-        /// Same rebinding as ExpandOrders_OnTapped, but attached to the whole product card.
-        /// </summary>
-        private void Product_OnTapped(object sender, EventArgs e)
-        {
-            (sender as View).BindingContext = PageModel.SelectedItem;
-        }
-
-        /// <summary>
-        /// Flips IsExpanded on the first marked order. If no order is marked, FirstOrDefault yields
-        /// a default entry with a null Value, so the null check turns the tap into no-op.
-        /// </summary>
-        private void Cell_WhenTapped(object sender, EventArgs e)
-        {
-            var context = PageModel.Orders.FirstOrDefault(x => x.Value.IsMarked).Value;
-            if (context != null)
-            {
-                context.IsExpanded = !context.IsExpanded;
-            }
-        }
-
         //szablon wiersza produktu na liście
         private View CreateProductView()
         {
@@ -405,7 +290,7 @@ namespace TalveDex.MVVM.Pages
             // The order list stays hidden until IsOrdersExpanded is true; the arrow row above
             // stays visible either way.
             ordersLayout.SetBinding(VisualElement.IsVisibleProperty, "IsOrdersExpanded");
-            BindableLayout.SetItemTemplate(ordersLayout, new DataTemplate(CreateOrderInProductView));
+            BindableLayout.SetItemTemplate(ordersLayout, CreateOrderInProductTemplate());
 
             var ordersGrid = new Grid
             {

@@ -6,7 +6,6 @@
  */
 using TalveDex.Interfaces;
 using TalveDex.Models;
-using TalveDex.Mvvn;
 using TalveDex.MVVM.PageModels;
 using TalveDex.MVVM.ViewModels;
 using Xamarin.Forms;
@@ -16,7 +15,6 @@ using ZXing.Net.Mobile.Forms;
 
 namespace TalveDex.MVVM.Pages;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class ProductsPage : BasePage<ProductsPageModel>, IScannerPage
 {
     /// <summary>

@@ -4,19 +4,15 @@
  * name to OrderInProductViewModel. A tap anywhere on the row goes to SelectOrderInProduct_OnTapped
  * with the row's item attached.
  */
-using Erp.BLSkaner.Models.Skaner;
 using TalveDex.Interfaces;
 using TalveDex.MVVM.PageModels;
 using TalveDex.MVVM.ViewModels;
-using TalveDex.Resources;
-using TalveDex.Resources.Classes;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing;
 
 namespace TalveDex.MVVM.Pages
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductsPage : BasePage<ProductsPageModel>, IScannerPage
     {
         private DataTemplate CreateOrderInProductTemplate()

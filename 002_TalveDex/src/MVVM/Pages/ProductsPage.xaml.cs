@@ -20,7 +20,6 @@ using TalveDex.MVVM.ViewModels;
 using TalveDex.Utils;
 using MvvmHelpers;
 using TalveDex.Models;
-using TalveDex.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -36,6 +35,9 @@ namespace TalveDex.MVVM.Pages
             : base(new ProductsPageModel())
         {
             InitializeComponent();
+            // Must follow InitializeComponent, which creates ProductsCollectionView; binding before it
+            // would dereference null.
+            ApplyBindings();
             CameraToolbarItem.Parent = this;
         }
 

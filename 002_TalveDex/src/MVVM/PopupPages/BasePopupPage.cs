@@ -19,5 +19,5 @@ namespace TalveDex.MVVM.PopupPages
         }
     }
 
-    public class BasePopupPage : Popup {}
+    public class BasePopupPage : Rg.Plugins.Popup.Pages.PopupPage {}
 }

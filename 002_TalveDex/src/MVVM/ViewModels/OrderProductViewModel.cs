@@ -27,7 +27,7 @@ namespace TalveDex.MVVM.ViewModels
                 // instead of stopping construction. The information part below is handled the same
                 // way.
                 ProductLocationBase = Product.Location.GetLocationBase(
-                    locationSeparator: SingletonBase<UtilityModule>.Instance.CurrentPickUpView.Profile.LocationInfoSeparator);
+                    separator: SingletonBase<UtilityModule>.Instance.CurrentPickUpView.Profile.LocationInfoSeparator);
             }
             catch
             {
@@ -36,7 +36,7 @@ namespace TalveDex.MVVM.ViewModels
             try
             {
                 ProductLocationInformation = Product.Location.GetLocationInformations(
-                    locationSeparator: SingletonBase<UtilityModule>.Instance.CurrentPickUpView.Profile.LocationInfoSeparator);
+                    separator: SingletonBase<UtilityModule>.Instance.CurrentPickUpView.Profile.LocationInfoSeparator);
             }
             catch
             {

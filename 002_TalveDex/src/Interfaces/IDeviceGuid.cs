@@ -1,0 +1,7 @@
+namespace TalveDex.Interfaces
+{
+    public interface IDeviceGuid
+    {
+        string GetGuid();
+    }
+}

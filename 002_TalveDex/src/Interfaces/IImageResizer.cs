@@ -1,0 +1,7 @@
+namespace TalveDex.Interfaces
+{
+    public interface IImageResizer
+    {
+        byte[] ResizeImage(byte[] imageData, int maxWidthHeight);
+    }
+}
