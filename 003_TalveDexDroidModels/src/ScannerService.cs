@@ -2,7 +2,7 @@ using Android.Content;
 using TalveDex.Droid.Models.Zebra;
 using TalveDex.Interfaces;
 using Symbol.XamarinEMDK.Barcode;
-using Symbol.XamarinEMDK.Barcode.ScanDataCollection;
+using static Symbol.XamarinEMDK.Barcode.ScanDataCollection;
 using Xamarin.Essentials;
 
 [assembly: Xamarin.Forms.Dependency(typeof(TalveDex.Droid.Models.ScannerService))]
