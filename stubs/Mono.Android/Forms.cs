@@ -79,6 +79,9 @@ namespace Xamarin.Forms.Platform.Android
             // disappears, and the host prints it.
             application.ModalPushed += (s, e) => Console.WriteLine("MODAL: " + e.Modal.GetType().Name);
             application.ModalPopped += (s, e) => Console.WriteLine("MODAL CLOSED: " + e.Modal.GetType().Name);
+            // Every page that gets on the screen has its renderer: alerts shown on it come up.
+            application.DescendantAdded += (s, e) => Render(e.Element);
+            Render(application.MainPage);
             if (application.MainPage is Shell shell) shell.Navigated += (s, e) => ShowCurrentPage();
             ShowCurrentPage();
         }
@@ -89,6 +92,11 @@ namespace Xamarin.Forms.Platform.Android
         private static Page _shown;
 
         public static event Action<Page> PageShown;
+
+        private static void Render(Element element)
+        {
+            if (element is Page page) ((IVisualElementController)page).IsPlatformEnabled = true;
+        }
 
         private static void ShowCurrentPage()
         {
@@ -102,6 +110,7 @@ namespace Xamarin.Forms.Platform.Android
                     : (Page)((IShellContentController)section?.CurrentItem)?.GetOrCreateContent();
             }
             if (page == null || page == _shown) return;
+            Render(page);
             (_shown as IPageController)?.SendDisappearing();
             _shown = page;
             Console.WriteLine($"PAGE: {page.GetType().Name} {page.Title}");

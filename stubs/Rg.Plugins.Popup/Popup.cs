@@ -1,5 +1,5 @@
-// Stand-in for Rg.Plugins.Popup: popup pages are ContentPages kept on a stack and shown as modal
-// pages of the current main page.
+// Stand-in for Rg.Plugins.Popup: popup pages are ContentPages kept on their own stack above the
+// main page (not in its navigation), appearing and disappearing as they are pushed and removed.
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -73,12 +73,12 @@ namespace Rg.Plugins.Popup.Services
             readonly List<PopupPage> stack = new List<PopupPage>();
             public IReadOnlyList<PopupPage> PopupStack => stack.ToList();
 
-            static INavigation Host => Application.Current?.MainPage?.Navigation;
-
-            public async Task PushAsync(PopupPage page, bool animate = true)
+            public Task PushAsync(PopupPage page, bool animate = true)
             {
                 stack.Add(page);
-                if (Host != null) await Host.PushModalAsync(page, false);
+                page.Parent = Application.Current;
+                page.SendAppearing();
+                return Task.CompletedTask;
             }
 
             public Task PopAsync(bool animate = true) =>
@@ -89,11 +89,10 @@ namespace Rg.Plugins.Popup.Services
                 while (stack.Count > 0) await PopAsync(animate);
             }
 
-            public async Task RemovePageAsync(PopupPage page, bool animate = true)
+            public Task RemovePageAsync(PopupPage page, bool animate = true)
             {
-                if (!stack.Remove(page)) return;
-                var host = Host;
-                if (host != null && host.ModalStack.LastOrDefault() == page) await host.PopModalAsync(false);
+                if (stack.Remove(page)) page.SendDisappearing();
+                return Task.CompletedTask;
             }
         }
     }

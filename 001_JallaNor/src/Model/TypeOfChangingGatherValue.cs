@@ -1,9 +1,12 @@
 namespace JallaNor.Model
 {
+    /// <summary>
+    /// The values are the tap parameters of the minus, edit and plus buttons.
+    /// </summary>
     public enum TypeOfChangingGatherValue
     {
-        Plus,
-        Minus,
-        Edit
+        Minus = -1,
+        Edit = 0,
+        Plus = 1
     }
 }
