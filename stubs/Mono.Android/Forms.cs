@@ -77,8 +77,8 @@ namespace Xamarin.Forms.Platform.Android
             typeof(Application).GetMethod("SendStart", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(application, null);
             // The device shows the page of the current Shell route: it appears, the one before
             // disappears, and the host prints it.
-            application.ModalPushed += (s, e) => Console.WriteLine("MODAL: " + e.Modal.GetType().Name);
-            application.ModalPopped += (s, e) => Console.WriteLine("MODAL CLOSED: " + e.Modal.GetType().Name);
+            application.ModalPushed += (s, e) => { Console.WriteLine("MODAL: " + e.Modal.GetType().Name); Device.BeginInvokeOnMainThread(ShowCurrentPage); };
+            application.ModalPopped += (s, e) => { Console.WriteLine("MODAL CLOSED: " + e.Modal.GetType().Name); Device.BeginInvokeOnMainThread(ShowCurrentPage); };
             // Every page that gets on the screen has its renderer: alerts shown on it come up.
             application.DescendantAdded += (s, e) => Render(e.Element);
             Render(application.MainPage);
@@ -101,7 +101,9 @@ namespace Xamarin.Forms.Platform.Android
         private static void ShowCurrentPage()
         {
             var page = Application.MainPage;
-            if (page is Shell shell)
+            var modals = page?.Navigation.ModalStack;
+            if (modals?.Count > 0) page = modals[modals.Count - 1];
+            else if (page is Shell shell)
             {
                 var section = shell.CurrentItem?.CurrentItem;
                 var stack = section?.Stack;

@@ -22,7 +22,7 @@ public class OrdersPageModel : BasePageModel<OrdersPage>
     {
     }
 
-    public string PickUpViewId { set => Page.OnLoadPage(int.Parse(value)); }
+    public string PickUpViewId { set { if (value != null) Page.OnLoadPage(int.Parse(value)); } }
 
     public PridarexObservableCollectionView<OrderViewModel> OrderViewModels
     {

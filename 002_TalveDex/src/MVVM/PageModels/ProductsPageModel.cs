@@ -23,7 +23,7 @@ public class ProductsPageModel : BasePageModel<ProductsPage>
     {
     }
 
-    public string PickUpViewId { set => Page.OnLoadPage(int.Parse(value)); }
+    public string PickUpViewId { set { if (value != null) Page.OnLoadPage(int.Parse(value)); } }
 
     public PridarexObservableCollectionView<ProductViewModel> ProductViewModels
     {
