@@ -114,6 +114,27 @@ namespace TalveDex.Tests
         }
 
         [Fact]
+        public void OfflineLoginIsRefusedWhenTheLastSyncIsOlderThanThreeDays()
+        {
+            OpenLoginPage();
+            LoginModule.Instance.Login("stored-token", DateTime.Now.AddDays(10), true);
+            Config.LoginSynchroDate = DateTime.Now.AddDays(-4);
+            FunctionApi.ApiAddress = "http://127.0.0.1:1";
+            try
+            {
+                Device.Run(() => { Application.Current.MainPage.Navigation.PushModalAsync(new LoginPage()); });
+                Device.WaitForAlert("Wystąpił błąd nawiązania połączenia z serwerem");
+                System.Threading.Thread.Sleep(300);
+                Assert.IsType<LoginPage>(Device.Shown);
+            }
+            finally
+            {
+                FunctionApi.ApiAddress = Device.OperatorApiAddress;
+                Device.Run(() => { Application.Current.MainPage.Navigation.PopModalAsync(); });
+            }
+        }
+
+        [Fact]
         public void Job05_CopyTheDeviceId()
         {
             var page = OpenLoginPage();
