@@ -5,8 +5,9 @@ using TalveDex.Utils;
 namespace TalveDex.Modules
 {
     /// <summary>
-    /// Keeps the signed-in token and licence date in Config only when "remember me" is set, so
-    /// that they serve the automatic and the offline login; the sync date is set when asked for.
+    /// Keeps the signed-in token in Config, where the menu reads it, and the licence date only when
+    /// "remember me" is set, so that only then they serve the automatic and the offline login; the
+    /// sync date is set when asked for.
     /// </summary>
     public class LoginModule : LoginModuleBase<LoginModule>
     {
@@ -18,7 +19,7 @@ namespace TalveDex.Modules
         {
             base.Login(token, licenceDate, rememberMe, setDateSynchro);
 
-            Config.LoginToken = rememberMe ? token : "";
+            Config.LoginToken = token;
             Config.LoginLicenceDate = rememberMe ? licenceDate : DateTime.MinValue;
             if (setDateSynchro)
             {
