@@ -19,6 +19,22 @@ namespace Android.Runtime
     {
         public static void UpdateIdValues() { }
     }
+
+    public class RaiseThrowableEventArgs : EventArgs
+    {
+        public RaiseThrowableEventArgs(Exception exception) => Exception = exception;
+        public Exception Exception { get; }
+        public bool Handled { get; set; }
+    }
+
+    public static class AndroidEnvironment
+    {
+        /// <summary>Raised by the UI loop for an exception nothing caught, as Android does before the crash.</summary>
+        public static event EventHandler<RaiseThrowableEventArgs> UnhandledExceptionRaiser;
+
+        internal static void RaiseThrowable(Exception exception) =>
+            UnhandledExceptionRaiser?.Invoke(null, new RaiseThrowableEventArgs(exception));
+    }
 }
 
 namespace Android.OS
@@ -172,6 +188,8 @@ namespace Android.App
 
         public static Activity Launch(Type type)
         {
+            // The device gives the app its local data folder before the first activity starts.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData));
             Application.Context.StartActivity(type);
             return Current;
         }

@@ -51,7 +51,7 @@ namespace Xamarin.Forms.Platform.Android
 
         public static void Invoke(Action action) => Queue.Add(action);
 
-        /// <summary>Runs queued work until Stop(); exceptions are printed, as an unhandled crash would be logged.</summary>
+        /// <summary>Runs queued work until Stop(); an exception is raised to the app's handler and printed, as an unhandled crash would be logged.</summary>
         public static void Run()
         {
             ThreadId = Thread.CurrentThread.ManagedThreadId;
@@ -59,7 +59,11 @@ namespace Xamarin.Forms.Platform.Android
             foreach (var action in Queue.GetConsumingEnumerable())
             {
                 try { action(); }
-                catch (Exception e) { Console.WriteLine("EXCEPTION: " + e); }
+                catch (Exception e)
+                {
+                    global::Android.Runtime.AndroidEnvironment.RaiseThrowable(e);
+                    Console.WriteLine("EXCEPTION: " + e);
+                }
             }
         }
 

@@ -37,9 +37,9 @@ namespace TalveDex.Tests
             {
                 if (_started) return;
                 _started = true;
-                // A fresh device: its own database, preferences and no crash report left from before.
+                // A fresh device: its own database and preferences in folders that do not exist yet, and no
+                // crash report left from before.
                 var data = Path.Combine(Path.GetTempPath(), "talvedex-tests-" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(data);
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
                 Environment.SetEnvironmentVariable("TALVEDEX_HOME", data);
                 File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Fatal.log"));

@@ -1,5 +1,7 @@
+using System.IO;
 using Android.App;
 using Android.OS;
+using Android.Runtime;
 using Android.Views;
 using TalveDex.Droid.Models;
 using TalveDex.Interfaces;
@@ -19,6 +21,10 @@ namespace TalveDex.Droid
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+
+            // An unhandled exception is kept in Fatal.log, which LoginPage shows as the crash report at the next start.
+            AndroidEnvironment.UnhandledExceptionRaiser += (sender, e) => File.WriteAllText(
+                Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "Fatal.log"), e.Exception.ToString());
 
             Xamarin.Essentials.Platform.Init(this, savedInstanceState);
             Forms.Init(this, savedInstanceState);
