@@ -42,7 +42,7 @@ namespace TalveDex.Droid.Models
             TemporaryPrefixRead += Key;
 
             if (TemporaryPrefixRead.Length > Prefix.Length)
-                TemporaryPrefixRead = string.Empty;
+                TemporaryPrefixRead = TemporaryPrefixRead.Substring(TemporaryPrefixRead.Length - Prefix.Length);
 
             if (TemporaryPrefixRead != Prefix) return;
             TemporaryPrefixRead = string.Empty;
