@@ -176,6 +176,7 @@ namespace JallaNor.Services
                 UtilityModule.SqLiteService.DeleteOrderProductGatherInformations(gatherInformations);
             }
 
+            CurrentOrderInProduct = null;
             Products.RemoveAll(product => product.Orders.Count == 0);
             return results.All(v => v);
         }
@@ -202,6 +203,7 @@ namespace JallaNor.Services
                 UtilityModule.SqLiteService.DeleteOrderProductGatherInformations(gatherInformations);
             }
 
+            CurrentOrderInProduct = null;
             Products.RemoveAll(product => product.Orders.Count == 0);
             return results.All(v => v);
         }

@@ -359,8 +359,9 @@ namespace TalveDex.MVVM.Pages
             }
 
             // Only products without an image, or with an empty one, are fetched, one after
-            // another. Each image that is saved successfully rebuilds its row right away.
-            foreach (var product in UtilityModule.Instance.AtProductsGatheringService.Products.Where(p => p.ImageSource == null || p.ImageSource.IsEmpty))
+            // another, from a copy of the list, which an approval may change meanwhile. Each image
+            // that is saved successfully rebuilds its row right away.
+            foreach (var product in UtilityModule.Instance.AtProductsGatheringService.Products.Where(p => p.ImageSource == null || p.ImageSource.IsEmpty).ToList())
             {
                 if (await ImageConverter.SaveImage(product))
                 {
