@@ -6,6 +6,7 @@ using JallaNor.Model.BaseLinker;
 using JallaNor.Model.ProfileModels;
 using JallaNor.Modules;
 using JallaNor.Services;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace TalveDex.Tests
@@ -54,6 +55,31 @@ namespace TalveDex.Tests
 
             System.Threading.Thread.Sleep(300);
             Assert.Equal(1, UtilityModule.Instance.SqLiteService.FindOrderProductGatherInformation("111").GatherQuantityValue);
+        }
+
+        [Fact]
+        public void AfterAPartialApprovalOfProductsATapReachesNoApprovedOrder()
+        {
+            Device.Start();
+            UseFreshDatabase(false);
+            var view = UtilityModule.Instance.CurrentPickUpView;
+            view.Status.TargetId = "1005";
+            view.Profile = new Profile { ApiLink = Device.BaseLinker.ConnectorUrl, ApiToken = "demo-token" };
+            lock (Device.BaseLinker.Data)
+                foreach (var id in new[] { 9401, 9403 })
+                    ((JArray)Device.BaseLinker.Data["orders"]).Add(new JObject { ["order_id"] = id, ["date_add"] = 1766000000, ["confirmed"] = true, ["order_status_id"] = 1005, ["products"] = new JArray() });
+            var blProduct = new BaseLinkerProduct { OrderProductId = "1", ProductId = "7", Name = "Kubek", Quantity = 1, Location = "", Attributes = "" };
+            var product = new ProductWithOrders(blProduct, null);
+            foreach (var id in new[] { "9401", "9403" })
+                product.Orders.Add(new OrderInProduct(new BaseLinkerOrder { OrderId = id }, blProduct, product, view.Status));
+            var service = new AtProductsGatheringService { Products = { product }, CurrentOrderInProduct = product.Orders[0] };
+            var approved = product.Orders[0];
+            Assert.Equal("", service.ChangeGatherValueOfCurrentProduct(TypeOfChangingGatherValue.Plus));
+
+            Assert.True(service.ApproveOrdersByStandard(new[] { "9401" }).Result);
+
+            Assert.Equal("Nie wybrano pozycji", service.ChangeGatherValueOfCurrentProduct(TypeOfChangingGatherValue.Minus));
+            Assert.Equal(1, approved.GatherQuantity);
         }
     }
 }

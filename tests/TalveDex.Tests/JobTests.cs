@@ -93,14 +93,14 @@ namespace TalveDex.Tests
         public void Job04_OfflineLoginWithTheStoredTokenAfterTheCrashReport()
         {
             var crashLog = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Fatal.log");
-            Directory.CreateDirectory(Path.GetDirectoryName(crashLog));
-            File.WriteAllText(crashLog, "NullReferenceException");
+            Xamarin.Forms.Platform.Android.UiLoop.Invoke(() => throw new InvalidOperationException("Awaria skanera"));
+            Device.WaitFor(() => File.Exists(crashLog), "the crash report written");
             LoginModule.Instance.Login("stored-token", DateTime.Now.AddDays(10), true, true);
             FunctionApi.ApiAddress = "http://127.0.0.1:1";
             try
             {
                 Device.Run(() => { Application.Current.MainPage.Navigation.PushModalAsync(new LoginPage()); });
-                Device.WaitForAlert("Crash Report");
+                Device.WaitForAlert("Crash Report | System.InvalidOperationException: Awaria skanera");
                 Device.Run(() => Xamarin.Forms.Platform.Android.Dialogs.Answer("Zamknij"));
                 Device.WaitForAlert("Wystąpił błąd nawiązania połączenia z serwerem");
                 Device.WaitForPage<PickUpViewsListPage>();
@@ -148,6 +148,7 @@ namespace TalveDex.Tests
         {
             UtilityModule.Instance.SqLiteService.GetAllProfiles().ForEach(p => UtilityModule.Instance.SqLiteService.DeleteProfile(p).Wait());
             Config.OtgScan = false;
+            LoginModule.Instance.Login("token", DateTime.Now.AddDays(1), false, true);
             Device.Invoke(App.AppShell, "UpdateConfiguration_OnClicked", null, EventArgs.Empty);
             Device.WaitFor(() => UtilityModule.Instance.SqLiteService.GetAllProfiles().Any(p => p.PickUpViews.Count == 2), "the profiles");
             Assert.True(Config.OtgScan);
@@ -286,7 +287,7 @@ namespace TalveDex.Tests
                 Config.OtgSuffix = "$";
                 Device.Run(() =>
                 {
-                    foreach (var key in "#OTG-42$")
+                    foreach (var key in "OTG-41$#OTG-42$")
                         Android.App.Activity.Current.DispatchKeyEvent(new Android.Views.KeyEvent(Android.Views.KeyEventActions.Down, key));
                 });
                 Device.WaitFor(() => page.ViewModel.EanResultValue == "OTG-42", "the OTG scan");
