@@ -1,8 +1,9 @@
 /*
  * Sets up the app's Shell navigation and its menu actions. The constructor ties each XAML-named
- * ShellContent slot to a page type: its route is the page's class name, it is added to
- * ShellContents and the route is registered. The three menu pages get an instance up front, and
- * the other four get a route with null Content. GetShellContent and GetPage find slots by that
+ * ShellContent slot to a page type: its route is the page's class name and it is added to
+ * ShellContents. The three menu pages get an instance up front, and the other four get a route with
+ * null Content, registered as a global route too (a menu page's name as both would make Shell's
+ * routes ambiguous). GetShellContent and GetPage find slots by that
  * route. Logout asks for confirmation, then clears the login and jumps to LoginPage. It runs from
  * the menu item and from Back on the main pages.
  */
@@ -65,7 +66,7 @@ namespace TalveDex
             shellContent.Content = page;
 
             ShellContents.Add(shellContent);
-            Routing.RegisterRoute(typeof(T).Name, typeof(T));
+            if (page == null) Routing.RegisterRoute(typeof(T).Name, typeof(T));
         }
 
         private async void Logout()

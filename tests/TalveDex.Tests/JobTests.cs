@@ -303,6 +303,19 @@ namespace TalveDex.Tests
                 Device.Run(() => App.ScannerService.Deactivate());
                 Device.Run(() => { Application.Current.MainPage.Navigation.PopModalAsync(); });
             }
+
+            // On an order the camera page closes after its code and the hardware scanner is back.
+            var orders = OpenView<OrdersPage>("Nowe zamówienia");
+            Device.WaitFor(() => orders.ViewModel.OrderViewModels.Any(o => o.OrderId == "5002"), "the orders");
+            Device.GoTo("/OrderProductsPage?order_id=5002");
+            var order = Device.WaitForPage<OrderProductsPage>();
+            Device.Run(() => order.ServeZXingScannerPage());
+            Device.WaitFor(() => ZXing.Net.Mobile.Forms.ZXingScannerPage.Current != null, "the camera page");
+            Device.Run(() => ZXing.Net.Mobile.Forms.ZXingScannerPage.Current.Deliver("5901234123471", ZXing.BarcodeFormat.EAN_13));
+            Device.WaitFor(() => Device.Shown == order, "the camera page closed");
+            Device.Run(() => Symbol.XamarinEMDK.Barcode.Scanner.Deliver("5901234123471", Symbol.XamarinEMDK.Barcode.LabelType.Ean13));
+            Device.WaitFor(() => UtilityModule.Instance.AtOrdersGatheringService.CurrentOrder.Products.Single(p => p.OrderProductId == "7003").GatherQuantity == 2,
+                "both scans counted");
         }
 
         private static JObject Order(string orderId) =>
