@@ -10,7 +10,7 @@ namespace JallaNor
         {
             var dt = new DateTime(1970, 01, 01);
             dt = dt.AddSeconds(unix);
-            dt = dt.Add(TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow));
+            dt = dt.Add(TimeZoneInfo.Local.GetUtcOffset(DateTime.SpecifyKind(dt, DateTimeKind.Utc)));
             return dt;
         }
 

@@ -72,20 +72,14 @@ namespace BaseLinkerServer
             ctx.Response.OutputStream.Write(body, 0, body.Length);
         }
 
-        // The caller joins key=value pairs with '&' without encoding, so a piece that does not start
-        // with a known key belongs to the previous value.
+        // An url-encoded form: key=value pairs joined with '&'.
         private static JObject ParseForm(string text)
         {
             var form = new JObject();
-            string key = null;
             foreach (var piece in text.Split('&'))
             {
                 var eq = piece.IndexOf('=');
-                var k = eq > 0 ? piece.Substring(0, eq) : null;
-                if (k == "token" || k == "method" || k == "parameters")
-                    form[key = k] = Uri.UnescapeDataString(piece.Substring(eq + 1));
-                else if (key != null)
-                    form[key] = form[key] + "&" + Uri.UnescapeDataString(piece);
+                if (eq > 0) form[WebUtility.UrlDecode(piece.Substring(0, eq))] = WebUtility.UrlDecode(piece.Substring(eq + 1));
             }
             return form;
         }

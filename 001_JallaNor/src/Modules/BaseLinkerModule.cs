@@ -43,7 +43,11 @@ namespace JallaNor.Modules
             do
             {
                 blOrders = await DownloadOrdersByStatus(statusId, tylkoZatwierdzone, fromDateUnix);
-                if (blOrders == null || blOrders.Count == 0)
+                if (blOrders == null)
+                {
+                    return null;
+                }
+                if (blOrders.Count == 0)
                 {
                     break;
                 }
@@ -68,7 +72,7 @@ namespace JallaNor.Modules
                 $"{{\"status_id\":{statusId},{from}\"get_unconfirmed_orders\":{(!tylkoZatwierdzone).ToString().ToLower()}}}";
             var response = await PostAsync("getOrders", requestParams);
             var ordersResult = JsonConvert.DeserializeObject<BaseLinkerReponse>(response);
-            var listaZamowien = ordersResult.orders.ToList();
+            var listaZamowien = ordersResult?.orders?.ToList();
             return listaZamowien;
         }
         
@@ -78,6 +82,10 @@ namespace JallaNor.Modules
             foreach (var status in PickUpView.InsideStatuses)
             {
                 var ordersById = await DownloadOrderByStatusRecursion(status.PresentId, tylkoZatwierdzone);
+                if (ordersById == null)
+                {
+                    return null;
+                }
                 orders.AddRange(ordersById);
             }
 
@@ -130,8 +138,8 @@ namespace JallaNor.Modules
         {
             try
             {
-                await PostAsync("setOrderStatus", "{\"order_id\":" + orderId + ",\"status_id\":" + statusTargetId + "}");
-                return true;
+                var response = await PostAsync("setOrderStatus", "{\"order_id\":" + orderId + ",\"status_id\":" + statusTargetId + "}");
+                return JsonConvert.DeserializeObject<BaseLinkerReponse>(response)?.Status == "SUCCESS";
             }
             catch
             {
@@ -148,7 +156,7 @@ namespace JallaNor.Modules
                     ? prms.Attributes.Replace(match.Value, prms.GetAttributeValue() + ",")
                     : prms.GetAttributeValue() + ", " + prms.Attributes;
                 var o = "{\"order_id\":" + prms.OrderId + ",\"order_product_id\":" + prms.OrderProductId +
-                        ",\"attributes\":\"" + n + "\"}";
+                        ",\"attributes\":" + JsonConvert.ToString(n) + "}";
                 await PostAsync("setOrderProductFields", o);
             }
             catch
@@ -197,7 +205,7 @@ namespace JallaNor.Modules
             var token = string.IsNullOrEmpty(apiToken) ? ApiToken : apiToken;
             try
             {
-                var client = new HttpClient();
+                using var client = new HttpClient();
                 var uri = new Uri(link);
                 var values = new Dictionary<string, string>
                 {
@@ -209,9 +217,8 @@ namespace JallaNor.Modules
                     values.Add("parameters", parameters);
                 }
 
-                var fs = values.Select(i => i.Key + "=" + i.Value).ToArray();
-                var content = new StringContent(String.Join("&", fs), null, "application/x-www-form-urlencoded");
-                var response = await client.PostAsync(uri, content);
+                var content = new FormUrlEncodedContent(values);
+                using var response = await client.PostAsync(uri, content);
                 
                 var aaa = await response.Content.ReadAsStringAsync();
                 return aaa;

@@ -10,33 +10,40 @@ namespace JallaNor.Services
       private List<SetOrderProductAttributeParams> SetOrderProductAttributeParamsList { get; set; }
          = new List<SetOrderProductAttributeParams>();
 
+      // The delay threads remove their entries while the main thread adds and flushes them.
+      private readonly object _listLock = new object();
+
       public Task InvokeOnTimerActions()
       {
-         var list = new List<SetOrderProductAttributeParams>(SetOrderProductAttributeParamsList);
+         List<SetOrderProductAttributeParams> list;
+         lock (_listLock) list = new List<SetOrderProductAttributeParams>(SetOrderProductAttributeParamsList);
          list.ForEach(prms => prms.CancellableDelay.DelayThread.Abort());
          list.ForEach(prms => prms.CancellableDelay.DoBeforeTimeDelay());
 
-         SetOrderProductAttributeParamsList = new List<SetOrderProductAttributeParams>();
+         lock (_listLock) SetOrderProductAttributeParamsList = new List<SetOrderProductAttributeParams>();
 
          return Task.CompletedTask;
       }
 
       public void AddToTimer(string orderId, string orderProductId, string attributes, double gatherValue)
       {
-         var prms = SetOrderProductAttributeParamsList.FirstOrDefault(p => p.OrderProductId == orderProductId);
-         if (prms == null)
+         lock (_listLock)
          {
-            prms = new SetOrderProductAttributeParams(orderId, orderProductId, attributes);
-            SetOrderProductAttributeParamsList.Add(prms);
-         }
-         prms.GatherValue = gatherValue;
+            var prms = SetOrderProductAttributeParamsList.FirstOrDefault(p => p.OrderProductId == orderProductId);
+            if (prms == null)
+            {
+               prms = new SetOrderProductAttributeParams(orderId, orderProductId, attributes);
+               SetOrderProductAttributeParamsList.Add(prms);
+            }
+            prms.GatherValue = gatherValue;
 
-         try { prms.CancellableDelay.Cancel(); } catch { }
-         prms.CancellableDelay = CancellableDelay.StartAfter(5000, () =>
-         {
-            BaseLinkerModule.SetAttributeOfOrderProduct(prms);
-            SetOrderProductAttributeParamsList.RemoveAll(p => p.OrderProductId == prms.OrderProductId);
-         });
+            try { prms.CancellableDelay.Cancel(); } catch { }
+            prms.CancellableDelay = CancellableDelay.StartAfter(5000, () =>
+            {
+               BaseLinkerModule.SetAttributeOfOrderProduct(prms);
+               lock (_listLock) SetOrderProductAttributeParamsList.RemoveAll(p => p.OrderProductId == prms.OrderProductId);
+            });
+         }
       }
    }
 }

@@ -78,6 +78,7 @@ namespace JallaNor.Services
          if (!await GetBaseLinkerStatuses()) { return false; }
 
          var selectedOrders = await BaseLinkerModule.DownloadOrders(false);
+         if (selectedOrders == null) { return false; }
          var blOrders = selectedOrders.Where(blOrder => blOrder.Products != null && blOrder.Products.Length != 0)
                          .OrderBy(blOrder => blOrder.DateAdd).ToList();
 
