@@ -59,7 +59,7 @@ namespace TalveDex.Utils
                 productBase.ImageSource = ImageSource.FromStream(() => new MemoryStream(File.ReadAllBytes(GetImageFilePath(productBase: productBase))));
                 await SingletonBase<UtilityModule>.Instance.SqLiteService.SaveProductImageInformation(productImageInformation: productImageInformation);
             }
-            catch { }
+            catch { return false; }
             return true;
         }
 

@@ -69,10 +69,10 @@ namespace TalveDex.MVVM.Pages
 
         public override void ServeScanResult(ScanType scanType, string scanedValue)
         {
-            // The sort key is false for fully gathered products, and false sorts first. When two
-            // lines share an EAN, a fully gathered one is therefore found before one still open.
+            // The sort key is false for products still open, and false sorts first. When two
+            // lines share an EAN, an open one is therefore found before a fully gathered one.
             // OrderBy is stable, so list order decides otherwise.
-            OrderProduct product = SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentOrder.Products.OrderBy(p => !p.FullyGathered)
+            OrderProduct product = SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentOrder.Products.OrderBy(p => p.FullyGathered)
                 .FirstOrDefault(p => p.Ean == scanedValue);
             if (product == null)
             {
@@ -105,8 +105,8 @@ namespace TalveDex.MVVM.Pages
         /// <param name="orderProduct"></param>
         private void SelectProduct(OrderProduct orderProduct)
         {
-            // Selecting a product with the same ProductId returns early, and no row is redrawn.
-            if (SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentProduct != null && SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentProduct.ProductId == orderProduct.ProductId)
+            // Selecting the line with the same OrderProductId returns early, and no row is redrawn.
+            if (SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentProduct != null && SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentProduct.OrderProductId == orderProduct.OrderProductId)
                 return;
             // The previous product is kept so that both the old row and the new row are redrawn.
             // On a first selection it is null, and NotifyProduct's catch absorbs that.
@@ -205,14 +205,14 @@ namespace TalveDex.MVVM.Pages
         }
         private void EditGatherValue_OnClicked(object sender, EventArgs e)
         {
-            // If the text fails to parse or overflows, the catch leaves value at 0, so empty input
-            // submits an edit to 0.
+            // If the text fails to parse or overflows, nothing is applied and the popup stays open
+            // with the entered text.
             int value = 0;
             try
             {
                 value = int.Parse(EditProductGatherValueTextEdit.Text);
             }
-            catch { }
+            catch { return; }
 
             // The popup is closed before the change is applied, so an error message is not hidden
             // behind it.
@@ -294,10 +294,10 @@ namespace TalveDex.MVVM.Pages
         {
             try
             {
-                // Rows are matched by ProductId and replaced with a new view model, so every bound
-                // property is recomputed. The catch swallows any failure, including a null
+                // Rows are matched by OrderProductId and replaced with a new view model, so every
+                // bound property is recomputed. The catch swallows any failure, including a null
                 // product.
-                ViewModel.OrderProductViewModels.NotifyItem(p => p.Product.ProductId == product.ProductId, new OrderProductViewModel(product));
+                ViewModel.OrderProductViewModels.NotifyItem(p => p.Product.OrderProductId == product.OrderProductId, new OrderProductViewModel(product));
             }
             catch { }
         }

@@ -59,7 +59,7 @@ namespace TalveDex.MVVM.Pages
             RefreshCollectionView();
         }
 
-        public override void ServeScanResult(ScanType scanType, string scanedValue)
+        public override async void ServeScanResult(ScanType scanType, string scanedValue)
         {
             // Exact string match on the package number; if several orders share it, the first one
             // in the list is used.
@@ -74,7 +74,7 @@ namespace TalveDex.MVVM.Pages
                 // An open popup means label mode, started by ShowPopup.
                 if (ApproveByPackageNrPopup.IsOpen)
                 {
-                    ApproveOrder(foundOrder);
+                    await ApproveOrder(foundOrder);
                     if (ViewModel.OrderViewModels.Count == 0)
                     {
                         ApproveByPackageNrPopup.IsOpen = false;
@@ -87,7 +87,7 @@ namespace TalveDex.MVVM.Pages
             }
         }
 
-        public async void ApproveOrder(Order order)
+        public async System.Threading.Tasks.Task ApproveOrder(Order order)
         {
             // An order with no products passes, since All returns true on an empty sequence.
             bool allPositionsGathered = order.Products.All(p => p.FullyGathered == true);

@@ -34,6 +34,7 @@ public partial class ProductsPage : BasePage<ProductsPageModel>, IScannerPage
             // The "." path binds the parameter to the whole item, so a tap carries the product's
             // view model itself rather than one of its fields.
             cardTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+            cardTap.Tapped += Product_OnTapped;
             card.GestureRecognizers.Add(cardTap);
 
             var loadedImage = new Image();
@@ -102,6 +103,7 @@ public partial class ProductsPage : BasePage<ProductsPageModel>, IScannerPage
             // This is the same whole-item parameter as the card tap, so both gestures pass the
             // same product.
             arrowTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+            arrowTap.Tapped += ExpandOrders_OnTapped;
             arrowImage.GestureRecognizers.Add(arrowTap);
             arrowImage.SetBinding(Image.SourceProperty, nameof(ProductViewModel.ArrowIcon));
 
@@ -110,6 +112,7 @@ public partial class ProductsPage : BasePage<ProductsPageModel>, IScannerPage
             // stays hidden until IsOrdersExpanded is true.
             ordersLayout.SetBinding(BindableLayout.ItemsSourceProperty, nameof(ProductViewModel.OrderInProductViewModels));
             ordersLayout.SetBinding(VisualElement.IsVisibleProperty, nameof(ProductViewModel.IsOrdersExpanded));
+            BindableLayout.SetItemTemplate(ordersLayout, CreateOrderInProductTemplate());
 
             // Children stack top to bottom in the order they are added, so this sequence sets the
             // card's visual order.

@@ -168,11 +168,11 @@ namespace TalveDex.MVVM.Pages
             // NotifyProduct swallows whatever that causes.
             var produtWithOrdersToNotifyPrev = UtilityModule.Instance.AtProductsGatheringService.CurrentProductWithOrders;
 
-            // The line with the lowest gathered quantity wins; on a tie the fully gathered one
-            // comes first, since false sorts before true. Example: lines gathered at 0 and 2 give
-            // the line at 0.
+            // The line with the lowest gathered quantity wins; on a tie the one still open comes
+            // first, since false sorts before true. Example: lines gathered at 0 and 2 give the
+            // line at 0.
             UtilityModule.Instance.AtProductsGatheringService.CurrentOrderInProduct = productWithOrders.Orders
-                .OrderBy(o => o.GatherQuantity).ThenBy(o => !o.FullyGathered).FirstOrDefault();
+                .OrderBy(o => o.GatherQuantity).ThenBy(o => o.FullyGathered).FirstOrDefault();
 
             NotifyProduct(produtWithOrdersToNotifyPrev);
             NotifyProduct(productWithOrders);
@@ -376,7 +376,8 @@ namespace TalveDex.MVVM.Pages
 
         private void EditGatherValue_OnClicked(object sender, EventArgs e)
         {
-            // If the text cannot be parsed, the value stays 0, and 0 is sent as the edit value.
+            // If the text cannot be parsed, nothing is applied and the popup stays open with the
+            // entered text.
             int value = 0;
             try
             {
@@ -384,7 +385,7 @@ namespace TalveDex.MVVM.Pages
             }
             catch
             {
-                // ignored
+                return;
             }
             
             // The popup is closed before the change so that any message from ChangeGatherValue

@@ -42,10 +42,11 @@ namespace TalveDex.MVVM.ViewModels
             {
                 ProductLocationInformation = "";
             }
-            // Color.FromHex yields the default colour for text that is not a hex code, including
-            // an empty string, and that switches the label into text mode below. Example:
-            // "#FF0000" is shown as a colour, while "Rack A" is shown as text.
-            LocationInformationColor = Color.FromHex(ProductLocationInformation);
+            // Text that is not a hex code, including an empty string, gets the default colour, and
+            // that switches the label into text mode below. Example: "#FF0000" is shown as a
+            // colour, while "Rack A" is shown as text.
+            LocationInformationColor = System.Text.RegularExpressions.Regex.IsMatch(ProductLocationInformation, "^#?[0-9A-Fa-f]+$")
+                ? Color.FromHex(ProductLocationInformation) : Color.Default;
             IsLocationInformationString = LocationInformationColor.IsDefault;
             IsLocationInformationColor = !IsLocationInformationString;
         }

@@ -62,9 +62,10 @@ namespace TalveDex.MVVM.ViewModels
             {
                 ProductLocationInformation = "";
             }
-            // When FromHex returns Color.Default the information is shown as text, otherwise as a
-            // colour swatch, so exactly one of the two flags is true.
-            LocationInformationColor = Color.FromHex(ProductLocationInformation);
+            // Only a hex code is read as a colour; anything else gives Color.Default and is shown as
+            // text, otherwise as a colour swatch, so exactly one of the two flags is true.
+            LocationInformationColor = System.Text.RegularExpressions.Regex.IsMatch(ProductLocationInformation, "^#?[0-9A-Fa-f]+$")
+                ? Color.FromHex(ProductLocationInformation) : Color.Default;
             IsLocationInformationString = LocationInformationColor.IsDefault;
             IsLocationInformationColor = !IsLocationInformationString;
             IsOrdersExpanded = GatheringService.IsOrderExpanded;
