@@ -17,7 +17,10 @@ namespace TalveDex.Droid.Models
                 originalWidth = decimal.Parse(originalBitmap.Width.ToString());
 
             if (originalHeight < greaterSide && originalWidth < greaterSide)
+            {
+                originalBitmap.Recycle();
                 return imageData;
+            }
 
             int newHeight, newWidth;
 
@@ -41,6 +44,8 @@ namespace TalveDex.Droid.Models
             using (var memStream = new MemoryStream())
             {
                 resizedBitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, memStream);
+                originalBitmap.Recycle();
+                resizedBitmap.Recycle();
                 return memStream.ToArray();
             }
         }

@@ -27,7 +27,7 @@ namespace TalveDex.Droid.Models
             if (IsBusy) Message += key;
             StopReading();
             if (IsBusy) return true;
-            readOutput = Message.TrimStart(Prefix.ToCharArray());
+            readOutput = Prefix.Length > 0 && Message.Length > 0 ? Message.Substring(1) : Message;
 
             if (!string.IsNullOrEmpty(readOutput))
                 Message = string.Empty;
@@ -54,7 +54,7 @@ namespace TalveDex.Droid.Models
         {
             if (!IsBusy || !Message.EndsWith(Suffix)) return;
 
-            Message = Message.TrimEnd(Suffix.ToCharArray());
+            Message = Message.Substring(0, Message.Length - Suffix.Length);
             IsBusy = false;
         }
     }

@@ -252,6 +252,7 @@ namespace Android.Graphics
         internal Bitmap(System.Drawing.Bitmap image) { Image = image; }
 
         public int Width => Image.Width;
+        public void Recycle() => Image.Dispose();
         public int Height => Image.Height;
 
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) =>
