@@ -1,6 +1,7 @@
 using System.Linq;
 using JallaNor.Model.ProfileModels;
 using JallaNor.Modules;
+using JallaNor.Services;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -29,6 +30,21 @@ namespace TalveDex.Tests
 
             Assert.Equal(150, downloaded.Select(o => o.OrderId).Distinct().Count());
             Assert.Equal(150, downloaded.Count);
+        }
+
+        [Fact]
+        public void RefusedCallsAreFailuresNotEmptyResults()
+        {
+            Device.Start();
+            var profile = new Profile { ApiLink = Device.BaseLinker.ConnectorUrl, ApiToken = "demo-token" };
+            UtilityModule.Instance.CurrentPickUpView = new PickUpView
+            {
+                StatusType = PickUpStatusType.Standard, Status = new PickUpStatus { PresentId = "1001", TargetId = "1002" }, Profile = profile
+            };
+            Assert.False(new AtOrdersGatheringService().ApproveOrdersByStandard(new[] { "999999" }).Result);
+
+            profile.ApiToken = "zly-token";
+            Assert.False(new AtOrdersGatheringService().DownloadOrders().Result);
         }
     }
 }

@@ -236,6 +236,13 @@ namespace TalveDex.Tests
         public void Job13_PickAnOrderSyncTheCountAndApproveIt()
         {
             Config.SynchronizeBaseLinker = true;
+            lock (Device.BaseLinker.Data)
+            {
+                Device.BaseLinker.Data["inventories"]["2001"]["17"] = new JObject { ["images"] = new JObject { ["1"] = Device.BaseLinker.BaseAddress + "/images/brak.png" } };
+                var line = "{product_id:'17',storage_id:'2001',name:'Kubek',ean:'5901234123518',location:'A|1|Dół',quantity:1,";
+                ((JArray)Device.BaseLinker.Data["orders"]).Add(JObject.Parse("{order_id:5006,date_add:1766497000,confirmed:true,order_status_id:1001,products:[" +
+                    line + "order_product_id:7009,attributes:''}," + line + "order_product_id:7010,attributes:'Zestaw: 2+1 & gratis'}]}"));
+            }
             var orders = OpenView<OrdersPage>("Nowe zamówienia");
             Device.WaitFor(() => orders.ViewModel.OrderViewModels.Any(o => o.OrderId == "5001"), "the orders");
             Device.GoTo("/OrderProductsPage?order_id=5001");
@@ -243,6 +250,19 @@ namespace TalveDex.Tests
             Device.Run(() => page.ServeScanResult(ScanType.Ean13, "5901234123457"));
             Device.Run(() => page.GoBack());
             Device.WaitFor(() => Attributes("5001", "7001").Contains("BL_Skaner_Zebrano: 1"), "the synced count");
+
+            // Two lines of one product: the second scan counts the open line; a text location stays
+            // text; a failed image download is no success; the attributes reach BaseLinker whole.
+            Device.GoTo("/OrderProductsPage?order_id=5006");
+            page = Device.WaitForPage<OrderProductsPage>();
+            Device.Run(() => { page.ServeScanResult(ScanType.Ean13, "5901234123518"); page.ServeScanResult(ScanType.Ean13, "5901234123518"); });
+            var lines = UtilityModule.Instance.AtOrdersGatheringService.CurrentOrder.Products;
+            Assert.All(lines, l => Assert.True(l.FullyGathered));
+            Assert.True(Device.Run(() => page.ViewModel.OrderProductViewModels.All(r => r.IsLocationInformationString)));
+            Assert.Equal(2, Device.Run(() => page.ViewModel.OrderProductViewModels.Select(r => r.Product).Distinct().Count()));
+            Assert.False(ImageConverter.SaveImage(lines[0]).Result);
+            Device.Run(() => page.GoBack());
+            Device.WaitFor(() => Attributes("5006", "7010") == "BL_Skaner_Zebrano: 1, Zestaw: 2+1 & gratis", "the synced attributes");
 
             Device.GoTo("/OrderProductsPage?order_id=5001");
             page = Device.WaitForPage<OrderProductsPage>();
@@ -258,15 +278,19 @@ namespace TalveDex.Tests
         [Fact]
         public void Job14_ProductsOfAGroupedViewArePickedAndApproved()
         {
+            lock (Device.BaseLinker.Data)
+                foreach (var (id, status, quantity) in new[] { (5007, 1004, 1), (5008, 1004, 2) })
+                    ((JArray)Device.BaseLinker.Data["orders"]).Add(JObject.Parse($"{{order_id:{id},date_add:{1766400000 + id},confirmed:true,order_status_id:{status},products:[" +
+                        $"{{order_product_id:{id}1,product_id:'14',storage_id:'2001',name:'Miska żółta',ean:'5901234123488',location:'',attributes:'',quantity:{quantity}}}]}}"));
             var page = OpenView<ProductsPage>("Kompletowanie");
-            Device.WaitFor(() => page.ViewModel.ProductViewModels.Count == 3, "the products of orders 5004 and 5005");
-            Device.Run(() => page.ServeScanResult(ScanType.Ean13, "5901234123501"));
-            Device.Run(() => page.ServeScanResult(ScanType.Ean13, "5901234123501"));
-            Device.Run(() => page.ServeScanResult(ScanType.Ean13, "5901234123471"));
+            Device.WaitFor(() => page.ViewModel.ProductViewModels.Count == 4, "the products of orders 5004, 5005, 5007 and 5008");
+            // The bowl's lines tie at one gathered when it is scanned again: the open one is counted.
+            foreach (var ean in new[] { "5901234123488", "5901234123488", "5901234123501", "5901234123488", "5901234123501", "5901234123471" })
+                Device.Run(() => page.ServeScanResult(ScanType.Ean13, ean));
             Device.WaitForAlert("Zebrano \"5005\": Talerz niebieski");
             Xamarin.Forms.Platform.Android.Dialogs.Answers.Enqueue("Zatwierdź");
             Device.Run(() => page.ApproveOrders());
-            Device.WaitFor(() => Status("5005") == "1005", "order 5005 moved to Spakowane|B");
+            Device.WaitFor(() => Status("5005") == "1005" && Status("5008") == "1005", "orders 5005 and 5008 moved to Spakowane|B");
             Assert.Equal("1002", Status("5004"));
         }
 
