@@ -284,9 +284,13 @@ namespace TalveDex.Tests
                         $"{{order_product_id:{id}1,product_id:'14',storage_id:'2001',name:'Miska żółta',ean:'5901234123488',location:'',attributes:'',quantity:{quantity}}}]}}"));
             var page = OpenView<ProductsPage>("Kompletowanie");
             Device.WaitFor(() => page.ViewModel.ProductViewModels.Count == 4, "the products of orders 5004, 5005, 5007 and 5008");
-            // The bowl's lines tie at one gathered when it is scanned again: the open one is counted.
-            foreach (var ean in new[] { "5901234123488", "5901234123488", "5901234123501", "5901234123488", "5901234123501", "5901234123471" })
-                Device.Run(() => page.ServeScanResult(ScanType.Ean13, ean));
+            void Scan(params string[] eans) { foreach (var ean in eans) Device.Run(() => page.ServeScanResult(ScanType.Ean13, ean)); }
+            Scan("5901234123488", "5901234123488", "5901234123501");
+            // The bowl's lines tie at one gathered when it is tapped again: the open one becomes current.
+            var bowl = Device.Run(() => page.ViewModel.ProductViewModels.Single(p => p.Product.ProductId == "14"));
+            Device.Invoke(page, "Product_OnTapped", null, new TappedEventArgs(bowl));
+            Assert.Equal("5008", UtilityModule.Instance.AtProductsGatheringService.CurrentOrderInProduct.OrderId);
+            Scan("5901234123488", "5901234123501", "5901234123471");
             Device.WaitForAlert("Zebrano \"5005\": Talerz niebieski");
             Xamarin.Forms.Platform.Android.Dialogs.Answers.Enqueue("Zatwierdź");
             Device.Run(() => page.ApproveOrders());
