@@ -279,11 +279,11 @@ namespace TalveDex.Tests
         public void Job14_ProductsOfAGroupedViewArePickedAndApproved()
         {
             lock (Device.BaseLinker.Data)
-                foreach (var (id, status, quantity) in new[] { (5007, 1004, 1), (5008, 1004, 2) })
-                    ((JArray)Device.BaseLinker.Data["orders"]).Add(JObject.Parse($"{{order_id:{id},date_add:{1766400000 + id},confirmed:true,order_status_id:{status},products:[" +
-                        $"{{order_product_id:{id}1,product_id:'14',storage_id:'2001',name:'Miska żółta',ean:'5901234123488',location:'',attributes:'',quantity:{quantity}}}]}}"));
+                foreach (var (id, productId, quantity) in new[] { (5007, 14, 1), (5008, 14, 2), (5009, 12, 1) })
+                    ((JArray)Device.BaseLinker.Data["orders"]).Add(JObject.Parse($"{{order_id:{id},date_add:{1766400000 + id},confirmed:true,order_status_id:1004,products:[" +
+                        $"{{order_product_id:{id}1,product_id:'{productId}',storage_id:'2001',name:'Miska',ean:'5901234123488',location:'',attributes:'',quantity:{quantity}}}]}}"));
             var page = OpenView<ProductsPage>("Kompletowanie");
-            Device.WaitFor(() => page.ViewModel.ProductViewModels.Count == 4, "the products of orders 5004, 5005, 5007 and 5008");
+            Device.WaitFor(() => page.ViewModel.ProductViewModels.Count == 5, "the products of orders 5004, 5005 and 5007 to 5009");
             void Scan(params string[] eans) { foreach (var ean in eans) Device.Run(() => page.ServeScanResult(ScanType.Ean13, ean)); }
             Scan("5901234123488", "5901234123488", "5901234123501");
             // The bowl's lines tie at one gathered when it is tapped again: the open one becomes current.
@@ -291,10 +291,12 @@ namespace TalveDex.Tests
             Device.Invoke(page, "Product_OnTapped", null, new TappedEventArgs(bowl));
             Assert.Equal("5008", UtilityModule.Instance.AtProductsGatheringService.CurrentOrderInProduct.OrderId);
             Scan("5901234123488", "5901234123501", "5901234123471");
+            // With both bowl lines gathered, their EAN reaches the other product that has it.
+            Scan("5901234123488");
             Device.WaitForAlert("Zebrano \"5005\": Talerz niebieski");
             Xamarin.Forms.Platform.Android.Dialogs.Answers.Enqueue("Zatwierdź");
             Device.Run(() => page.ApproveOrders());
-            Device.WaitFor(() => Status("5005") == "1005" && Status("5008") == "1005", "orders 5005 and 5008 moved to Spakowane|B");
+            Device.WaitFor(() => new[] { "5005", "5008", "5009" }.All(o => Status(o) == "1005"), "orders 5005, 5008 and 5009 moved to Spakowane|B");
             Assert.Equal("1002", Status("5004"));
         }
 

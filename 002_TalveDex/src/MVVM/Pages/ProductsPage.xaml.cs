@@ -71,8 +71,10 @@ namespace TalveDex.MVVM.Pages
 
         public override void ServeScanResult(Models.ScanType scanType, string scanedValue)
         {
-            // The first product whose EAN equals the scanned text exactly is used.
-            var product = UtilityModule.Instance.AtProductsGatheringService.Products.FirstOrDefault(p => p.Ean == scanedValue);
+            // The first product whose EAN equals the scanned text exactly is used, one with an
+            // order still open before a fully gathered one.
+            var product = UtilityModule.Instance.AtProductsGatheringService.Products
+                .OrderBy(p => p.Orders.All(o => o.FullyGathered)).FirstOrDefault(p => p.Ean == scanedValue);
 
             if (product == null)
             {
