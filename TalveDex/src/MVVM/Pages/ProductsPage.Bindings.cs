@@ -1,6 +1,6 @@
 /*
  * Wires the page title, the Shell back action and the product list to page model properties
- * resolved through the BindingContext, after loading the XAML layout so the list control exists.
+ * resolved through the BindingContext, after InitializeComponent has built the list control.
  */
 using DevExpress.XamarinForms.CollectionView;
 using TalveDex.Interfaces;
