@@ -41,9 +41,9 @@ namespace TalveDex
             InitializeComponent();
 
             // Запуск сервисов ядра
-            SingletonBase<UtilityModule>.Instance.SqLiteService = new SqLiteService(Constans.DbFilePath);
-            SingletonBase<UtilityModule>.Instance.BaseLinkerGatherSynchronizeService = new BaseLinkerGatherSynchronizeService();
-            SingletonBase<UtilityModule>.Instance.Settings = Config.GenerateSettings();
+            UtilityModule.Instance.SqLiteService = new SqLiteService(Constans.DbFilePath);
+            UtilityModule.Instance.BaseLinkerGatherSynchronizeService = new BaseLinkerGatherSynchronizeService();
+            UtilityModule.Instance.Settings = Config.GenerateSettings();
 
             Tools.SetSpeechOptions();
             ImageConverter.DeleteAllImages();

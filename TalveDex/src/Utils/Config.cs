@@ -63,7 +63,7 @@ namespace TalveDex.Utils
         /// </summary>
         private static SettingsModule SettingsModule
         {
-            get => SingletonBase<UtilityModule>.Instance.Settings;
+            get => UtilityModule.Instance.Settings;
         }
 
         #endregion

@@ -57,7 +57,7 @@ namespace TalveDex.Utils
                 // The lambda rereads the file each time the image source opens a stream, so the
                 // picture reflects the file on disk at display time.
                 productBase.ImageSource = ImageSource.FromStream(() => new MemoryStream(File.ReadAllBytes(GetImageFilePath(productBase: productBase))));
-                await SingletonBase<UtilityModule>.Instance.SqLiteService.SaveProductImageInformation(productImageInformation: productImageInformation);
+                await UtilityModule.Instance.SqLiteService.SaveProductImageInformation(productImageInformation: productImageInformation);
             }
             catch { return false; }
             return true;
@@ -75,8 +75,8 @@ namespace TalveDex.Utils
         {
             // Database records are removed before the files. Only files directly inside the
             // thumbnails folder are deleted, not subfolders.
-            SingletonBase<UtilityModule>.Instance.SqLiteService.DeleteProductImageInformations(
-                productImageInformations: SingletonBase<UtilityModule>.Instance.SqLiteService.GetAllProductImageInformations());
+            UtilityModule.Instance.SqLiteService.DeleteProductImageInformations(
+                productImageInformations: UtilityModule.Instance.SqLiteService.GetAllProductImageInformations());
 
             foreach (var file in Directory.GetFiles(ImageDirectoryPath))
             {

@@ -96,7 +96,7 @@ namespace TalveDex.MVVM.Pages {
             return;
           }
 
-          SingletonBase<LoginModule>.Instance.Login(Config.LoginToken, Config.LoginLicenceDate, true, false);
+          LoginModule.Instance.Login(Config.LoginToken, Config.LoginLicenceDate, true, false);
           OpenMainPage();
           return;
         }
@@ -108,12 +108,12 @@ namespace TalveDex.MVVM.Pages {
         }
 
         Tools.ShowMessage(this, respResult.RespApi.Message);
-        SingletonBase<LoginModule>.Instance.Logout();
+        LoginModule.Instance.Logout();
         return;
       }
 
       //success 
-      SingletonBase<LoginModule>.Instance.Login(token, DateTime.Parse(respResult.RespApi.LicenceDate), ViewModel.RememberUserValue, true);
+      LoginModule.Instance.Login(token, DateTime.Parse(respResult.RespApi.LicenceDate), ViewModel.RememberUserValue, true);
 
       // Settings are fetched only when the licence response sets SettingUpdate, and saved only if
       // that fetch succeeded. The page navigates either way.
@@ -137,7 +137,7 @@ namespace TalveDex.MVVM.Pages {
       //config
       Config.SetValuesFromRespSettings(respSettings);
 
-      await SingletonBase<UtilityModule>.Instance.SqLiteService.SaveProfilesFromApi(respSettings);
+      await UtilityModule.Instance.SqLiteService.SaveProfilesFromApi(respSettings);
 
       return true;
 

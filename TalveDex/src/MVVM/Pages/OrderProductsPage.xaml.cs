@@ -43,8 +43,8 @@ namespace TalveDex.MVVM.Pages
         {
             // Both selections are cleared before the id check, so a null or empty id still leaves
             // no order and no product selected.
-            SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentProduct = null;
-            SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentOrder = null;
+            UtilityModule.Instance.AtOrdersGatheringService.CurrentProduct = null;
+            UtilityModule.Instance.AtOrdersGatheringService.CurrentOrder = null;
             if (string.IsNullOrEmpty(orderId))
                 return;
 
@@ -53,8 +53,8 @@ namespace TalveDex.MVVM.Pages
 
             // The order must be set before RefreshCollectionView and DownloadImages run, because
             // both read CurrentOrder.
-            SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentOrder =
-                SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.Orders.Find(order => order.OrderId == orderId);
+            UtilityModule.Instance.AtOrdersGatheringService.CurrentOrder =
+                UtilityModule.Instance.AtOrdersGatheringService.Orders.Find(order => order.OrderId == orderId);
 
             RefreshCollectionView();
             DownloadImages();
@@ -72,7 +72,7 @@ namespace TalveDex.MVVM.Pages
             // The sort key is false for products still open, and false sorts first. When two
             // lines share an EAN, an open one is therefore found before a fully gathered one.
             // OrderBy is stable, so list order decides otherwise.
-            OrderProduct product = SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentOrder.Products.OrderBy(p => p.FullyGathered)
+            OrderProduct product = UtilityModule.Instance.AtOrdersGatheringService.CurrentOrder.Products.OrderBy(p => p.FullyGathered)
                 .FirstOrDefault(p => p.Ean == scanedValue);
             if (product == null)
             {
@@ -96,7 +96,7 @@ namespace TalveDex.MVVM.Pages
             OrderProductViewModel opvm = (OrderProductViewModel)tappedEventArgs.Parameter;
             // The match is by reference, so this finds the same OrderProduct instance that the
             // tapped view model wraps.
-            SelectProduct(SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentOrder.Products
+            SelectProduct(UtilityModule.Instance.AtOrdersGatheringService.CurrentOrder.Products
                 .FirstOrDefault(p => p == opvm.Product));
         }
         /// <summary>
@@ -106,12 +106,12 @@ namespace TalveDex.MVVM.Pages
         private void SelectProduct(OrderProduct orderProduct)
         {
             // Selecting the line with the same OrderProductId returns early, and no row is redrawn.
-            if (SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentProduct != null && SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentProduct.OrderProductId == orderProduct.OrderProductId)
+            if (UtilityModule.Instance.AtOrdersGatheringService.CurrentProduct != null && UtilityModule.Instance.AtOrdersGatheringService.CurrentProduct.OrderProductId == orderProduct.OrderProductId)
                 return;
             // The previous product is kept so that both the old row and the new row are redrawn.
             // On a first selection it is null, and NotifyProduct's catch absorbs that.
-            OrderProduct tmpProduct = SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentProduct;
-            SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentProduct = orderProduct;
+            OrderProduct tmpProduct = UtilityModule.Instance.AtOrdersGatheringService.CurrentProduct;
+            UtilityModule.Instance.AtOrdersGatheringService.CurrentProduct = orderProduct;
             NotifyProduct(tmpProduct);
             NotifyProduct(orderProduct);
         }
@@ -122,7 +122,7 @@ namespace TalveDex.MVVM.Pages
         {
             // Every product gets a fresh view model and the whole list content is replaced. A null
             // Products list yields an empty list.
-            ViewModel.OrderProductViewModels.ReplaceRange(SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentOrder.Products?.ConvertAll(oProduct =>
+            ViewModel.OrderProductViewModels.ReplaceRange(UtilityModule.Instance.AtOrdersGatheringService.CurrentOrder.Products?.ConvertAll(oProduct =>
                 new OrderProductViewModel(oProduct)) ?? new List<OrderProductViewModel>());
         }
 
@@ -145,7 +145,7 @@ namespace TalveDex.MVVM.Pages
             if (Config.SynchronizeBaseLinker)
             {
                 await Tools.OnLoadingPopup("Synchronizacja...", async () => {
-                    await SingletonBase<UtilityModule>.Instance.BaseLinkerGatherSynchronizeService.InvokeOnTimerActions();
+                    await UtilityModule.Instance.BaseLinkerGatherSynchronizeService.InvokeOnTimerActions();
                 });
             }
             await App.AppShell.GoToAsync("//PickUpViewsListPage/OrdersPage");
@@ -159,7 +159,7 @@ namespace TalveDex.MVVM.Pages
         }
         public async void ApproveOrder()
         {
-            Order currentOrder = SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentOrder;
+            Order currentOrder = UtilityModule.Instance.AtOrdersGatheringService.CurrentOrder;
             // All returns true for an empty product list, so an order with no products passes this
             // check.
             if (!currentOrder.Products.All(p => p.FullyGathered))
@@ -171,18 +171,18 @@ namespace TalveDex.MVVM.Pages
             // If the status type is neither Standard nor Grouped, result stays false and the page
             // stays open.
             bool result = false;
-            if (SingletonBase<UtilityModule>.Instance.CurrentPickUpView.StatusType == JallaNor.Model.ProfileModels.PickUpStatusType.Standard)
+            if (UtilityModule.Instance.CurrentPickUpView.StatusType == JallaNor.Model.ProfileModels.PickUpStatusType.Standard)
                 result = await Tools.OnLoadingPopup("Zatwierdzanie zamówienia...", async () =>
                 {
-                    return await SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.ApproveOrdersByStandard(new string[] { currentOrder.OrderId });
+                    return await UtilityModule.Instance.AtOrdersGatheringService.ApproveOrdersByStandard(new string[] { currentOrder.OrderId });
                 });
 
-            if (SingletonBase<UtilityModule>.Instance.CurrentPickUpView.StatusType == JallaNor.Model.ProfileModels.PickUpStatusType.Grouped)
+            if (UtilityModule.Instance.CurrentPickUpView.StatusType == JallaNor.Model.ProfileModels.PickUpStatusType.Grouped)
                 result = await Tools.OnLoadingPopup("Zatwierdzanie zamówienia...", async () =>
                 {
                     // Grouped approval sends the order id together with the order's own
                     // PickUpStatus, whereas Standard sends only the id.
-                    return await SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.ApproveOrdersByGrouped(
+                    return await UtilityModule.Instance.AtOrdersGatheringService.ApproveOrdersByGrouped(
                         new Dictionary<string, JallaNor.Model.ProfileModels.PickUpStatus>() { { currentOrder.OrderId, currentOrder.PickUpStatus } }
                     );
                 });
@@ -230,14 +230,14 @@ namespace TalveDex.MVVM.Pages
             // and EditGatherValue_OnClicked applies the value later.
             if (typeOfChangingGatherValue == TypeOfChangingGatherValue.Edit)
             {
-                if (SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentProduct == null)
+                if (UtilityModule.Instance.AtOrdersGatheringService.CurrentProduct == null)
                 {
                     Tools.ShowMessage(this, "Nie wybrano pozycji");
                     Tools.Mowa("Nie wybrano pozycji");
                     return;
                 }
 
-                EditProductGatherValueTextEdit.Text = SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentProduct.GatherQuantity.ToString();
+                EditProductGatherValueTextEdit.Text = UtilityModule.Instance.AtOrdersGatheringService.CurrentProduct.GatherQuantity.ToString();
                 EditProductGatherValuePopup.IsOpen = true;
 
                 return;
@@ -254,7 +254,7 @@ namespace TalveDex.MVVM.Pages
         {
             // The service returns an error text, and null or empty means success. Add and subtract
             // use value 1, while Edit passes the entered number.
-            string error = SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.ChangeGatherValueOfCurrentProduct(typeOfChangingGatherValue, value);
+            string error = UtilityModule.Instance.AtOrdersGatheringService.ChangeGatherValueOfCurrentProduct(typeOfChangingGatherValue, value);
             if (!string.IsNullOrEmpty(error))
             {
                 // The error is passed to both Tools.ShowMessage and Tools.Mowa, and the row is not
@@ -263,7 +263,7 @@ namespace TalveDex.MVVM.Pages
                 Tools.Mowa(error);
                 return;
             }
-            NotifyProduct(SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentProduct);
+            NotifyProduct(UtilityModule.Instance.AtOrdersGatheringService.CurrentProduct);
         }
         /// <summary>
         /// Pobiera obrazki jezeli nie ma ich w bazie.
@@ -277,7 +277,7 @@ namespace TalveDex.MVVM.Pages
             // Only products with a null or empty ImageSource are fetched, one after another.
             // Because the method is async void, OnLoadPage does not wait, so the list appears
             // first and rows update as images arrive.
-            foreach (OrderProduct product in SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.CurrentOrder.Products.Where(p => p.ImageSource == null || p.ImageSource.IsEmpty))
+            foreach (OrderProduct product in UtilityModule.Instance.AtOrdersGatheringService.CurrentOrder.Products.Where(p => p.ImageSource == null || p.ImageSource.IsEmpty))
             {
                 if (await ImageConverter.SaveImage(product))
                 {

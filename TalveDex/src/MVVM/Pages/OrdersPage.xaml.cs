@@ -47,13 +47,13 @@ namespace TalveDex.MVVM.Pages
 
             // The shared current view is set first because ApproveOrder later reads its StatusType
             // to choose the approval call.
-            SingletonBase<UtilityModule>.Instance.CurrentPickUpView = SingletonBase<UtilityModule>.Instance.PickUpViewList.Find(pickUpView => pickUpView.Id == pickUpViewId);
-            ViewModel.PickUpViewName = SingletonBase<UtilityModule>.Instance.CurrentPickUpView.Name;
+            UtilityModule.Instance.CurrentPickUpView = UtilityModule.Instance.PickUpViewList.Find(pickUpView => pickUpView.Id == pickUpViewId);
+            ViewModel.PickUpViewName = UtilityModule.Instance.CurrentPickUpView.Name;
 
             // The bool result of the download is not used; the list is rebuilt from the service's
             // Orders afterwards either way.
             await Models.Tools.OnLoadingPopup<bool>(
-                "Pobieranie zamówień...", () => SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.DownloadOrders()
+                "Pobieranie zamówień...", () => UtilityModule.Instance.AtOrdersGatheringService.DownloadOrders()
             );
 
             RefreshCollectionView();
@@ -63,7 +63,7 @@ namespace TalveDex.MVVM.Pages
         {
             // Exact string match on the package number; if several orders share it, the first one
             // in the list is used.
-            var foundOrder = SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.Orders.FirstOrDefault(order => order.DeliveryPackageNr == scanedValue);
+            var foundOrder = UtilityModule.Instance.AtOrdersGatheringService.Orders.FirstOrDefault(order => order.DeliveryPackageNr == scanedValue);
             if (foundOrder == null)
             {
                 Tools.ShowMessage(this, $"Nie znaleziono zamówienia");
@@ -101,15 +101,15 @@ namespace TalveDex.MVVM.Pages
             // speech or refresh follows.
             bool isSuccess = false;
 
-            if (SingletonBase<UtilityModule>.Instance.CurrentPickUpView.StatusType == PickUpStatusType.Standard)
+            if (UtilityModule.Instance.CurrentPickUpView.StatusType == PickUpStatusType.Standard)
                 isSuccess = await Tools.OnLoadingPopup<bool>(
-                    "Zatwierdzanie zamówienia...", () => SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.ApproveOrdersByStandard(new string[] { order.OrderId })
+                    "Zatwierdzanie zamówienia...", () => UtilityModule.Instance.AtOrdersGatheringService.ApproveOrdersByStandard(new string[] { order.OrderId })
                 );
 
             // Grouped approval sends the order id paired with the order's current PickUpStatus.
-            if (SingletonBase<UtilityModule>.Instance.CurrentPickUpView.StatusType == PickUpStatusType.Grouped)
+            if (UtilityModule.Instance.CurrentPickUpView.StatusType == PickUpStatusType.Grouped)
                 isSuccess = await Tools.OnLoadingPopup<bool>(
-                    "Zatwierdzanie zamówienia...", () => SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.ApproveOrdersByGrouped(new Dictionary<string, PickUpStatus> { { order.OrderId, order.PickUpStatus } })
+                    "Zatwierdzanie zamówienia...", () => UtilityModule.Instance.AtOrdersGatheringService.ApproveOrdersByGrouped(new Dictionary<string, PickUpStatus> { { order.OrderId, order.PickUpStatus } })
                 );
 
             if (!isSuccess) return;
@@ -140,7 +140,7 @@ namespace TalveDex.MVVM.Pages
         public void RefreshCollectionView()
         {
             ViewModel.OrderViewModels.ReplaceRange(
-                SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService.Orders.ConvertAll(order => new OrderViewModel(order))
+                UtilityModule.Instance.AtOrdersGatheringService.Orders.ConvertAll(order => new OrderViewModel(order))
             );
 
             ViewModel.IsErrorVisible = ViewModel.OrderViewModels.Count == 0;

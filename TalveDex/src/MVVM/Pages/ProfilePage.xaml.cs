@@ -109,7 +109,7 @@ namespace TalveDex.MVVM.Pages
         public void SaveProfile()
         {
             ProfileViewModel.Profile = Profile;
-            SingletonBase<UtilityModule>.Instance.SqLiteService.SaveProfile(Profile);
+            UtilityModule.Instance.SqLiteService.SaveProfile(Profile);
         }
 
         public void CreatePickUpView()

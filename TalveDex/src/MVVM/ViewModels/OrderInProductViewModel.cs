@@ -35,7 +35,7 @@ namespace TalveDex.MVVM.ViewModels
                 try
                 {
                     // Any exception, such as when no order is current, is treated as not selected.
-                    return SingletonBase<UtilityModule>.Instance.AtProductsGatheringService.CurrentOrderInProduct.OrderId == OrderInProduct.OrderId;
+                    return UtilityModule.Instance.AtProductsGatheringService.CurrentOrderInProduct.OrderId == OrderInProduct.OrderId;
                 }
                 catch
                 {
@@ -48,7 +48,7 @@ namespace TalveDex.MVVM.ViewModels
         {
             get
             {
-                var pickUpView = SingletonBase<UtilityModule>.Instance.CurrentPickUpView;
+                var pickUpView = UtilityModule.Instance.CurrentPickUpView;
                 var statusSeparator = pickUpView.Profile.StatusSeparator;
                 var idBuilder = new System.Text.StringBuilder();
                 idBuilder.Append(OrderInProduct.OrderId);

@@ -27,7 +27,7 @@ namespace TalveDex.MVVM.ViewModels
                 // instead of stopping construction. The information part below is handled the same
                 // way.
                 ProductLocationBase = Product.Location.GetLocationBase(
-                    separator: SingletonBase<UtilityModule>.Instance.CurrentPickUpView.Profile.LocationInfoSeparator);
+                    separator: UtilityModule.Instance.CurrentPickUpView.Profile.LocationInfoSeparator);
             }
             catch
             {
@@ -36,7 +36,7 @@ namespace TalveDex.MVVM.ViewModels
             try
             {
                 ProductLocationInformation = Product.Location.GetLocationInformations(
-                    separator: SingletonBase<UtilityModule>.Instance.CurrentPickUpView.Profile.LocationInfoSeparator);
+                    separator: UtilityModule.Instance.CurrentPickUpView.Profile.LocationInfoSeparator);
             }
             catch
             {
@@ -63,7 +63,7 @@ namespace TalveDex.MVVM.ViewModels
         {
             get
             {
-                return SingletonBase<UtilityModule>.Instance.AtOrdersGatheringService;
+                return UtilityModule.Instance.AtOrdersGatheringService;
             }
         }
 

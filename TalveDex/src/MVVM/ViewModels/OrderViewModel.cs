@@ -61,7 +61,7 @@ namespace TalveDex.MVVM.ViewModels
             get
             {
                 // Last throws when PresentParts returns an empty sequence.
-                var statusSeparator = SingletonBase<UtilityModule>.Instance.CurrentPickUpView.Profile.StatusSeparator;
+                var statusSeparator = UtilityModule.Instance.CurrentPickUpView.Profile.StatusSeparator;
                 return Order.PickUpStatus.PresentParts(statusSeparator).Last();
             }
         }
@@ -70,7 +70,7 @@ namespace TalveDex.MVVM.ViewModels
         {
             get
             {
-                var pickUp = SingletonBase<UtilityModule>.Instance.CurrentPickUpView;
+                var pickUp = UtilityModule.Instance.CurrentPickUpView;
                 var statusSeparator = pickUp.Profile.StatusSeparator;
                 // Standard views never show the grouped status, whatever the order's status holds.
                 if (pickUp.StatusType == PickUpStatusType.Standard)

@@ -10,12 +10,14 @@ using System.Linq;
 using System.Text;
 using JallaNor.Model;
 using JallaNor.Model.ProfileModels;
+using JallaNor.Modules;
+using JallaNor.Services;
 using TalveDex.Models;
 using Xamarin.Forms;
 
 namespace TalveDex.MVVM.ViewModels
 {
-    public class ProductViewModel : ProductBaseViewModel<ProductWithOrders, JallaNor.Services.AtProductsGatheringService>
+    public class ProductViewModel : ProductBaseViewModel<ProductWithOrders, AtProductsGatheringService>
     {
         public PridarexObservableCollectionView<OrderInProductViewModel> OrderInProductViewModels { get; } = new PridarexObservableCollectionView<OrderInProductViewModel>();
     
@@ -48,7 +50,7 @@ namespace TalveDex.MVVM.ViewModels
             {
                 // Any exception here, including a null Order or a missing pick-up view, leaves the
                 // location part empty.
-                ProductLocationBase = Order.Location.GetLocationBase(JallaNor.Modules.SingletonBase<JallaNor.Modules.UtilityModule>.Instance.CurrentPickUpView.Profile.LocationInfoSeparator);
+                ProductLocationBase = Order.Location.GetLocationBase(UtilityModule.Instance.CurrentPickUpView.Profile.LocationInfoSeparator);
             }
             catch
             {
@@ -56,7 +58,7 @@ namespace TalveDex.MVVM.ViewModels
             }
             try
             {
-                ProductLocationInformation = Order.Location.GetLocationInformations(JallaNor.Modules.SingletonBase<JallaNor.Modules.UtilityModule>.Instance.CurrentPickUpView.Profile.LocationInfoSeparator);
+                ProductLocationInformation = Order.Location.GetLocationInformations(UtilityModule.Instance.CurrentPickUpView.Profile.LocationInfoSeparator);
             }
             catch
             {
@@ -84,7 +86,7 @@ namespace TalveDex.MVVM.ViewModels
         /// <summary>
         /// Read from the UtilityModule singleton on every access.
         /// </summary>
-        protected sealed override JallaNor.Services.AtProductsGatheringService GatheringService => JallaNor.Modules.SingletonBase<JallaNor.Modules.UtilityModule>.Instance.AtProductsGatheringService;
+        protected sealed override AtProductsGatheringService GatheringService => UtilityModule.Instance.AtProductsGatheringService;
         public string? ProductLocationInformation { get; }
 
         public string? ProductLocationBase { get; }
@@ -104,8 +106,8 @@ namespace TalveDex.MVVM.ViewModels
         /// </summary>
         private void SetCurrentOrderId()
         {
-            var currentOrder = JallaNor.Modules.SingletonBase<JallaNor.Modules.UtilityModule>.Instance.AtProductsGatheringService.CurrentOrderInProduct;
-            var pickupView = JallaNor.Modules.SingletonBase<JallaNor.Modules.UtilityModule>.Instance.CurrentPickUpView;
+            var currentOrder = UtilityModule.Instance.AtProductsGatheringService.CurrentOrderInProduct;
+            var pickupView = UtilityModule.Instance.CurrentPickUpView;
             var separator = pickupView.Profile.StatusSeparator;
 
             if (currentOrder is null)
