@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
+using JallaNor.Services;
 
 namespace JallaNor
 {
@@ -39,7 +40,7 @@ namespace JallaNor
 
         public static string ChangeZebranoAttribute(string oldAttribute, string zebrano)
         {
-            var name = "BL_Skaner_Zebrano: ";
+            var name = SetOrderProductAttributeParams.AttributeName;
             var match = Regex.Match(oldAttribute, $"{name}\\d*,", RegexOptions.IgnoreCase);
             if (!match.Success)
                 return $"{name}{zebrano}, {oldAttribute}";

@@ -151,7 +151,7 @@ namespace JallaNor.Modules
         {
             try
             {
-                var match = Regex.Match(prms.Attributes, "BL_Skaner_Zebrano: \\d*,", RegexOptions.IgnoreCase);
+                var match = Regex.Match(prms.Attributes, $"{SetOrderProductAttributeParams.AttributeName}\\d*,", RegexOptions.IgnoreCase);
                 var n = match.Success
                     ? prms.Attributes.Replace(match.Value, prms.GetAttributeValue() + ",")
                     : prms.GetAttributeValue() + ", " + prms.Attributes;

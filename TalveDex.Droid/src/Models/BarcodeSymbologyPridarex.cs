@@ -1,3 +1,4 @@
+using TalveDex.Models;
 using Xamarin.Essentials;
 
 namespace TalveDex.Droid.Models
@@ -9,29 +10,29 @@ namespace TalveDex.Droid.Models
             switch (device)
             {
                 case DeviceName.BlueBird:
-                    if (BbBarcodeSymbology.SymbologyEan13 == symbology) { return 2; }
-                    if (BbBarcodeSymbology.SymbologyQrcode == symbology) { return 3; }
-                    if (BbBarcodeSymbology.SymbologyEan128 == symbology) { return 1; }
-                    if (BbBarcodeSymbology.SymbologyCode128 == symbology) { return 4; }
-                    if (BbBarcodeSymbology.SymbologyCode39 == symbology) { return 5; }
+                    if (BbBarcodeSymbology.SymbologyEan13 == symbology) { return (int)ScanType.Ean13; }
+                    if (BbBarcodeSymbology.SymbologyQrcode == symbology) { return (int)ScanType.QrCode; }
+                    if (BbBarcodeSymbology.SymbologyEan128 == symbology) { return (int)ScanType.Ean128; }
+                    if (BbBarcodeSymbology.SymbologyCode128 == symbology) { return (int)ScanType.Code128; }
+                    if (BbBarcodeSymbology.SymbologyCode39 == symbology) { return (int)ScanType.Code39; }
                     break;
                 case DeviceName.Zebra:
-                    if (ZebraBarcodeSymbology.SymbologyEan13 == symbology) { return 2; }
-                    if (ZebraBarcodeSymbology.SymbologyQrcode == symbology) { return 3; }
-                    if (ZebraBarcodeSymbology.SymbologyEan128 == symbology) { return 1; }
-                    if (ZebraBarcodeSymbology.SymbologyCode128 == symbology) { return 4; }
-                    if (ZebraBarcodeSymbology.SymbologyCode39 == symbology) { return 5; }
+                    if (ZebraBarcodeSymbology.SymbologyEan13 == symbology) { return (int)ScanType.Ean13; }
+                    if (ZebraBarcodeSymbology.SymbologyQrcode == symbology) { return (int)ScanType.QrCode; }
+                    if (ZebraBarcodeSymbology.SymbologyEan128 == symbology) { return (int)ScanType.Ean128; }
+                    if (ZebraBarcodeSymbology.SymbologyCode128 == symbology) { return (int)ScanType.Code128; }
+                    if (ZebraBarcodeSymbology.SymbologyCode39 == symbology) { return (int)ScanType.Code39; }
                     break;
                 case DeviceName.Sewoo:
-                    if (SewooBarcodeSymbology.SymbologyEan13 == symbology) { return 2; }
-                    if (SewooBarcodeSymbology.SymbologyQrcode == symbology) { return 3; }
-                    if (SewooBarcodeSymbology.SymbologyEan128 == symbology) { return 1; }
-                    if (SewooBarcodeSymbology.SymbologyCode128 == symbology) { return 4; }
-                    if (SewooBarcodeSymbology.SymbologyCode39 == symbology) { return 5; }
+                    if (SewooBarcodeSymbology.SymbologyEan13 == symbology) { return (int)ScanType.Ean13; }
+                    if (SewooBarcodeSymbology.SymbologyQrcode == symbology) { return (int)ScanType.QrCode; }
+                    if (SewooBarcodeSymbology.SymbologyEan128 == symbology) { return (int)ScanType.Ean128; }
+                    if (SewooBarcodeSymbology.SymbologyCode128 == symbology) { return (int)ScanType.Code128; }
+                    if (SewooBarcodeSymbology.SymbologyCode39 == symbology) { return (int)ScanType.Code39; }
                     break;
             }
 
-            return 0; // pusty
+            return (int)ScanType.Unknown;
         }
 
         class SewooBarcodeSymbology

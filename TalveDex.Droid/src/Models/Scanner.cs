@@ -178,7 +178,7 @@ namespace TalveDex.Droid.Models
         {
             if (_context == null) return;
             var key = KeyBarcodeEnablescannerAction;
-            if (DeviceName == DeviceName.BlueBird) key = "kr.co.bluebird.android.bbapi.action.BARCODE_OPEN";
+            if (DeviceName == DeviceName.BlueBird) key = ScanResultReceiver.Bbapi.ActionBarcodeOpen;
             var intent = new Intent(key).PutExtra(key, true);
             _context.SendBroadcast(intent);
         }

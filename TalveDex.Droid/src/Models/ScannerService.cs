@@ -37,7 +37,7 @@ namespace TalveDex.Droid.Models
             var idSymbology = data.LabelType.Ordinal();
             var value = data.Data;
 
-            var intent = new Intent("pridarex.SkanZebraAction")
+            var intent = new Intent(ScanResultReceiver.ScanZebra)
                 .PutExtra("symbolName", label)
                 .PutExtra("symbolID", idSymbology)
                 .PutExtra("value", value);

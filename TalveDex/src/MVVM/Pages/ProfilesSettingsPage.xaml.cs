@@ -12,6 +12,7 @@ using JallaNor.Modules;
 using TalveDex.MVVM.PageModels;
 using TalveDex.MVVM.ViewModels;
 using TalveDex.Models;
+using TalveDex.Utils;
 using MvvmHelpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -51,7 +52,7 @@ namespace TalveDex.MVVM.Pages
             NewProfileNameTextEdit.Text = string.Empty;
             // The API field is prefilled with a default endpoint, while the name and token fields
             // start empty.
-            NewProfileApiTextEdit.Text = "https://api.baselinker.com/connector.php";
+            NewProfileApiTextEdit.Text = Config.AddresDlaNowychProfili;
             NewProfileTokenTextEdit.Text = string.Empty;
             CreateProfilePopup.IsOpen = true;
         }
