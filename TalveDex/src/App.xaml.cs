@@ -28,10 +28,10 @@ namespace TalveDex
 
         public App()
         {
-            global::DevExpress.XamarinForms.CollectionView.Initializer.Init();
-            global::DevExpress.XamarinForms.Popup.Initializer.Init();
-            global::DevExpress.XamarinForms.Editors.Initializer.Init();
-            global::DevExpress.XamarinForms.DataForm.Initializer.Init();
+            DevExpress.XamarinForms.CollectionView.Initializer.Init();
+            DevExpress.XamarinForms.Popup.Initializer.Init();
+            DevExpress.XamarinForms.Editors.Initializer.Init();
+            DevExpress.XamarinForms.DataForm.Initializer.Init();
 
             //Core инициализация плагинов
             ScannerService = DependencyService.Get<IScannerService>();

@@ -25,7 +25,7 @@ namespace JallaNor.Modules
         {
             if (PickUpView.StatusType == PickUpStatusType.Standard)
             {
-                return await DownloadOrderByStatusRecursion(PickUpView.Status.PresentId,
+                return await DownloadAllOrdersByStatus(PickUpView.Status.PresentId,
                     tylkoZatwierdzone);
             }
             if (PickUpView.StatusType == PickUpStatusType.Grouped)
@@ -35,7 +35,7 @@ namespace JallaNor.Modules
             return null;
         }
 
-        private static async Task<List<BaseLinkerOrder>> DownloadOrderByStatusRecursion(string statusId, bool tylkoZatwierdzone)
+        private static async Task<List<BaseLinkerOrder>> DownloadAllOrdersByStatus(string statusId, bool tylkoZatwierdzone)
         {
             var result = new List<BaseLinkerOrder>();
             int fromDateUnix = 0;
@@ -72,8 +72,7 @@ namespace JallaNor.Modules
                 $"{{\"status_id\":{statusId},{from}\"get_unconfirmed_orders\":{(!tylkoZatwierdzone).ToString().ToLower()}}}";
             var response = await PostAsync("getOrders", requestParams);
             var ordersResult = JsonConvert.DeserializeObject<BaseLinkerReponse>(response);
-            var listaZamowien = ordersResult?.orders?.ToList();
-            return listaZamowien;
+            return ordersResult?.orders?.ToList();
         }
         
         private static async Task<List<BaseLinkerOrder>> DownloadOrdersByGrouped(bool tylkoZatwierdzone)
@@ -81,7 +80,7 @@ namespace JallaNor.Modules
             var orders = new List<BaseLinkerOrder>();
             foreach (var status in PickUpView.InsideStatuses)
             {
-                var ordersById = await DownloadOrderByStatusRecursion(status.PresentId, tylkoZatwierdzone);
+                var ordersById = await DownloadAllOrdersByStatus(status.PresentId, tylkoZatwierdzone);
                 if (ordersById == null)
                 {
                     return null;
@@ -102,17 +101,17 @@ namespace JallaNor.Modules
                 List<BaseLinkerInventoryProductsData> results = new List<BaseLinkerInventoryProductsData>();
                 foreach (var inventory in inventoryGroup)
                 {
-                    var r = inventory.Select(p => p.ProductId).Distinct().Where(p => p != "" && p != "0");
-                    var rb = string.Join(",", r);
-                    var rn = "{\"inventory_id\": \"" + inventory.Key + "\",\"products\": [" + rb + "]}";
-                    var productResposne = await PostAsync("getInventoryProductsData", rn);
-                    if (string.IsNullOrEmpty(productResposne))
+                    var productIds = inventory.Select(p => p.ProductId).Distinct().Where(p => p != "" && p != "0");
+                    var productIdList = string.Join(",", productIds);
+                    var parameters = "{\"inventory_id\": \"" + inventory.Key + "\",\"products\": [" + productIdList + "]}";
+                    var productResponse = await PostAsync("getInventoryProductsData", parameters);
+                    if (string.IsNullOrEmpty(productResponse))
                     {
                         throw new Exception("Błąd przy pobieraniu grafik");
                     }
 
                     var productDataResponse =
-                        JsonConvert.DeserializeObject<ResponseBaseLinkerInventoryProductsData>(productResposne);
+                        JsonConvert.DeserializeObject<ResponseBaseLinkerInventoryProductsData>(productResponse);
                     if (productDataResponse.Status.ToUpper() != "SUCCESS")
                     {
                         continue;
@@ -152,12 +151,12 @@ namespace JallaNor.Modules
             try
             {
                 var match = Regex.Match(prms.Attributes, $"{SetOrderProductAttributeParams.AttributeName}\\d*,", RegexOptions.IgnoreCase);
-                var n = match.Success
+                var attributes = match.Success
                     ? prms.Attributes.Replace(match.Value, prms.GetAttributeValue() + ",")
                     : prms.GetAttributeValue() + ", " + prms.Attributes;
-                var o = "{\"order_id\":" + prms.OrderId + ",\"order_product_id\":" + prms.OrderProductId +
-                        ",\"attributes\":" + JsonConvert.ToString(n) + "}";
-                await PostAsync("setOrderProductFields", o);
+                var parameters = "{\"order_id\":" + prms.OrderId + ",\"order_product_id\":" + prms.OrderProductId +
+                        ",\"attributes\":" + JsonConvert.ToString(attributes) + "}";
+                await PostAsync("setOrderProductFields", parameters);
             }
             catch
             {
@@ -220,8 +219,7 @@ namespace JallaNor.Modules
                 var content = new FormUrlEncodedContent(values);
                 using var response = await client.PostAsync(uri, content);
                 
-                var aaa = await response.Content.ReadAsStringAsync();
-                return aaa;
+                return await response.Content.ReadAsStringAsync();
             }
             catch
             {

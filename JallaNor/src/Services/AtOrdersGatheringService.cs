@@ -29,7 +29,7 @@ namespace JallaNor.Services
             return Orders.SelectMany(o => o.Products.ConvertAll(p => p)).ToList();
         }
 
-        protected override Int32 ChangeGatherValue(TypeOfChangingGatherValue typeOfChangingGatherOperation, int value = 1)
+        protected override int ChangeGatherValue(TypeOfChangingGatherValue typeOfChangingGatherOperation, int value = 1)
         {
             if (CurrentOrder == null || CurrentProduct == null)
                 return 1;
@@ -100,11 +100,11 @@ namespace JallaNor.Services
 
         public override async Task<bool> ApproveOrdersByStandard(IEnumerable<string> orderIds)
         {
-            var orderId = orderIds.ToList();
-            if (orderId.Count > 1)
+            var orderIdList = orderIds.ToList();
+            if (orderIdList.Count > 1)
                 return false;
 
-            var orderIdValue = orderId.FirstOrDefault();
+            var orderIdValue = orderIdList.FirstOrDefault();
             if (!await BaseLinkerModule.SetStatusZamowienia(orderIdValue, UtilityModule.CurrentPickUpView.Status.TargetId))
                 return false;
 

@@ -24,14 +24,14 @@ namespace JallaNor.Services
             return CurrentProductWithOrders;
         }
 
-        public Boolean IsOrderExpanded { get; set; }
+        public bool IsOrderExpanded { get; set; }
 
         protected override List<ProductWithOrders> GetProductBaseList()
         {
             return Products.ConvertAll(p => p);
         }
 
-        protected override Int32 ChangeGatherValue(TypeOfChangingGatherValue typeOfChangingGatherOperation, int value = 1)
+        protected override int ChangeGatherValue(TypeOfChangingGatherValue typeOfChangingGatherOperation, int value = 1)
         {
             if (CurrentOrderInProduct == null || CurrentProductWithOrders == null)
                 return 1;

@@ -33,13 +33,13 @@ namespace TalveDex.MVVM.Pages {
 
       //OnCrashLog
 
-      string sDesktop = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+      string documentsFolder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
       // The file is deleted only after the alert is dismissed, so each crash report is shown once.
-      string errorFilePath = Path.Combine(sDesktop, "Fatal.log");
+      string errorFilePath = Path.Combine(documentsFolder, "Fatal.log");
 
       if (File.Exists(errorFilePath)) {
-        string strFile = File.ReadAllText(errorFilePath);
-        await DisplayAlert("Crash Report", strFile, "Zamknij");
+        string crashReport = File.ReadAllText(errorFilePath);
+        await DisplayAlert("Crash Report", crashReport, "Zamknij");
         File.Delete(errorFilePath);
       }
 
@@ -87,7 +87,7 @@ namespace TalveDex.MVVM.Pages {
       if (!respResult.RespApi.Success) { //unsuccess
 
         if (respResult.RespWb.ErrorCode == PridarexErrorCode.Network) {
-          Tools.ShowMessage(this, $"Wystąpił błąd nawiązania połączenia z serwerem"); //offlineApp
+          Tools.ShowMessage(this, "Wystąpił błąd nawiązania połączenia z serwerem"); //offlineApp
 
           // Offline login needs a stored token, an unexpired licence and a sync no older than 3
           // days. For example, a sync at 10:00 on the 1st allows offline login until 10:00 on the

@@ -11,6 +11,7 @@
 using System;
 using JallaNor.Modules;
 using JallaNor.Model;
+using JallaNor.Model.ProfileModels;
 using System.Collections.Generic;
 using System.Linq;
 using DevExpress.XamarinForms.CollectionView;
@@ -93,11 +94,11 @@ namespace TalveDex.MVVM.Pages
             // The parameter is the row's OrderProductViewModel, because the XAML binds
             // CommandParameter to "{Binding .}".
             TappedEventArgs tappedEventArgs = (TappedEventArgs)e;
-            OrderProductViewModel opvm = (OrderProductViewModel)tappedEventArgs.Parameter;
+            OrderProductViewModel orderProductViewModel = (OrderProductViewModel)tappedEventArgs.Parameter;
             // The match is by reference, so this finds the same OrderProduct instance that the
             // tapped view model wraps.
             SelectProduct(UtilityModule.Instance.AtOrdersGatheringService.CurrentOrder.Products
-                .FirstOrDefault(p => p == opvm.Product));
+                .FirstOrDefault(p => p == orderProductViewModel.Product));
         }
         /// <summary>
         /// Ustawia wybrany produkt jako aktywny
@@ -110,9 +111,9 @@ namespace TalveDex.MVVM.Pages
                 return;
             // The previous product is kept so that both the old row and the new row are redrawn.
             // On a first selection it is null, and NotifyProduct's catch absorbs that.
-            OrderProduct tmpProduct = UtilityModule.Instance.AtOrdersGatheringService.CurrentProduct;
+            OrderProduct previousProduct = UtilityModule.Instance.AtOrdersGatheringService.CurrentProduct;
             UtilityModule.Instance.AtOrdersGatheringService.CurrentProduct = orderProduct;
-            NotifyProduct(tmpProduct);
+            NotifyProduct(previousProduct);
             NotifyProduct(orderProduct);
         }
         /// <summary>
@@ -171,19 +172,19 @@ namespace TalveDex.MVVM.Pages
             // If the status type is neither Standard nor Grouped, result stays false and the page
             // stays open.
             bool result = false;
-            if (UtilityModule.Instance.CurrentPickUpView.StatusType == JallaNor.Model.ProfileModels.PickUpStatusType.Standard)
+            if (UtilityModule.Instance.CurrentPickUpView.StatusType == PickUpStatusType.Standard)
                 result = await Tools.OnLoadingPopup("Zatwierdzanie zamówienia...", async () =>
                 {
                     return await UtilityModule.Instance.AtOrdersGatheringService.ApproveOrdersByStandard(new string[] { currentOrder.OrderId });
                 });
 
-            if (UtilityModule.Instance.CurrentPickUpView.StatusType == JallaNor.Model.ProfileModels.PickUpStatusType.Grouped)
+            if (UtilityModule.Instance.CurrentPickUpView.StatusType == PickUpStatusType.Grouped)
                 result = await Tools.OnLoadingPopup("Zatwierdzanie zamówienia...", async () =>
                 {
                     // Grouped approval sends the order id together with the order's own
                     // PickUpStatus, whereas Standard sends only the id.
                     return await UtilityModule.Instance.AtOrdersGatheringService.ApproveOrdersByGrouped(
-                        new Dictionary<string, JallaNor.Model.ProfileModels.PickUpStatus>() { { currentOrder.OrderId, currentOrder.PickUpStatus } }
+                        new Dictionary<string, PickUpStatus>() { { currentOrder.OrderId, currentOrder.PickUpStatus } }
                     );
                 });
 

@@ -52,7 +52,7 @@ namespace TalveDex.MVVM.Pages
 
             // The bool result of the download is not used; the list is rebuilt from the service's
             // Orders afterwards either way.
-            await Models.Tools.OnLoadingPopup<bool>(
+            await Tools.OnLoadingPopup<bool>(
                 "Pobieranie zamówień...", () => UtilityModule.Instance.AtOrdersGatheringService.DownloadOrders()
             );
 
@@ -66,8 +66,8 @@ namespace TalveDex.MVVM.Pages
             var foundOrder = UtilityModule.Instance.AtOrdersGatheringService.Orders.FirstOrDefault(order => order.DeliveryPackageNr == scanedValue);
             if (foundOrder == null)
             {
-                Tools.ShowMessage(this, $"Nie znaleziono zamówienia");
-                Tools.Mowa($"Nie znaleziono zamówienia");
+                Tools.ShowMessage(this, "Nie znaleziono zamówienia");
+                Tools.Mowa("Nie znaleziono zamówienia");
             }
             else
             {
@@ -90,10 +90,10 @@ namespace TalveDex.MVVM.Pages
         public async System.Threading.Tasks.Task ApproveOrder(Order order)
         {
             // An order with no products passes, since All returns true on an empty sequence.
-            bool allPositionsGathered = order.Products.All(p => p.FullyGathered == true);
+            bool allPositionsGathered = order.Products.All(p => p.FullyGathered);
             if (!allPositionsGathered)
             {
-                await DisplayAlert("", $"Zamówienie nie zostało skompletowane", "Ok");
+                await DisplayAlert("", "Zamówienie nie zostało skompletowane", "Ok");
                 return;
             }
 
@@ -115,7 +115,7 @@ namespace TalveDex.MVVM.Pages
             if (!isSuccess) return;
 
             Tools.ShowMessage(this, $"Zamówienie {order.OrderId} zostało zatwierdzone");
-            Tools.Mowa($"Zamówienie zostało zatwierdzone");
+            Tools.Mowa("Zamówienie zostało zatwierdzone");
             RefreshCollectionView();
         }
 

@@ -61,7 +61,7 @@ namespace TalveDex.MVVM.Pages
             UtilityModule.Instance.CurrentPickUpView = UtilityModule.Instance.PickUpViewList.Find(pickUpView => pickUpView.Id == pickUpViewId);
             ViewModel.PickUpViewName = UtilityModule.Instance.CurrentPickUpView.Name;
 
-            await Tools.OnLoadingPopup("Pobieranie zamówień...", async () => await UtilityModule.Instance.AtProductsGatheringService.DownloadOrders()); ;
+            await Tools.OnLoadingPopup("Pobieranie zamówień...", async () => await UtilityModule.Instance.AtProductsGatheringService.DownloadOrders());
 
             // The list is rebuilt only after the download has finished. DownloadImages is async
             // void, so its downloads continue in the background.
@@ -168,7 +168,7 @@ namespace TalveDex.MVVM.Pages
             // The previous product is captured before the current line changes so that both the
             // old and the new row can be rebuilt. On the first selection it is null, and
             // NotifyProduct swallows whatever that causes.
-            var produtWithOrdersToNotifyPrev = UtilityModule.Instance.AtProductsGatheringService.CurrentProductWithOrders;
+            var previousProductWithOrders = UtilityModule.Instance.AtProductsGatheringService.CurrentProductWithOrders;
 
             // The line with the lowest gathered quantity wins; on a tie the one still open comes
             // first, since false sorts before true. Example: lines gathered at 0 and 2 give the
@@ -176,7 +176,7 @@ namespace TalveDex.MVVM.Pages
             UtilityModule.Instance.AtProductsGatheringService.CurrentOrderInProduct = productWithOrders.Orders
                 .OrderBy(o => o.GatherQuantity).ThenBy(o => o.FullyGathered).FirstOrDefault();
 
-            NotifyProduct(produtWithOrdersToNotifyPrev);
+            NotifyProduct(previousProductWithOrders);
             NotifyProduct(productWithOrders);
         }
 
@@ -335,7 +335,7 @@ namespace TalveDex.MVVM.Pages
         private void SelectOrderInProduct_OnTapped(object sender, EventArgs e)
         {
             var tappedEventArgs = (TappedEventArgs)e;
-            var orderInProductViewModel = (OrderInProductViewModel)tappedEventArgs.Parameter; ;
+            var orderInProductViewModel = (OrderInProductViewModel)tappedEventArgs.Parameter;
 
             // The tapped line becomes the current line, so later plus, minus and edit actions
             // apply to it.

@@ -45,10 +45,10 @@ namespace TalveDex.MVVM.Pages
             // under one type never survives a switch to the other.
             PickUpViewStatusTypeComboBoxEdit.SelectionChanged += (s, e) =>
            {
-                       var c = (DevExpress.XamarinForms.Editors.ComboBoxEdit)s;
+                       var comboBoxEdit = (DevExpress.XamarinForms.Editors.ComboBoxEdit)s;
                        // A cleared type disables both status pickers, so the form cannot hold a
                        // status without a type.
-                       if (c.SelectedItem == null)
+                       if (comboBoxEdit.SelectedItem == null)
                        {
                            PickUpViewPresentStatusComboBoxEdit.IsEnabled = false;
                            PickUpViewTargetStatusComboBoxEdit.IsEnabled = false;
@@ -59,7 +59,7 @@ namespace TalveDex.MVVM.Pages
                        {
                            // A Standard type shows the raw API statuses. Any other type shows the
                            // groups built from the current separator.
-                           var statusesToDisplay = ((PickUpStatusType)c.SelectedItem) == PickUpStatusType.Standard ? StatusesFromApi : GetGroupedStatuses(StatusesFromApi);
+                           var statusesToDisplay = (PickUpStatusType)comboBoxEdit.SelectedItem == PickUpStatusType.Standard ? StatusesFromApi : GetGroupedStatuses(StatusesFromApi);
                            PickUpViewPresentStatusComboBoxEdit.ItemsSource = statusesToDisplay;
                            PickUpViewTargetStatusComboBoxEdit.ItemsSource = statusesToDisplay;
                            PickUpViewPresentStatusComboBoxEdit.SelectedItem = null;
@@ -218,18 +218,18 @@ namespace TalveDex.MVVM.Pages
             {
                 // Fetches behind a loading popup. Empty, null or failing results show an alert and
                 // return before the popup opens, leaving the form untouched.
-                var statusesSmartEnumList =
+                var statuses =
                     await Tools.OnLoadingPopup("Pobieranie statusów",
                         async () =>
                             await BaseLinkerModule.GetOrderStatusList((pickUpViewViewModel?.PickUpView.Profile ?? Profile).ApiLink, (pickUpViewViewModel?.PickUpView.Profile ?? Profile).ApiToken));
-                if (statusesSmartEnumList == null || statusesSmartEnumList.Count == 0)
+                if (statuses == null || statuses.Count == 0)
                 {
                     DisplayAlert("", "Brak statusów", "Ok");
                     return;
                 }
                 else
                 {
-                    StatusesFromApi = statusesSmartEnumList;
+                    StatusesFromApi = statuses;
                 }
             }
             catch
@@ -292,8 +292,8 @@ namespace TalveDex.MVVM.Pages
         {
             // Each card's CommandParameter binds to its own PickUpViewViewModel, which arrives
             // here through TappedEventArgs.Parameter.
-            var data = (PickUpViewViewModel)((TappedEventArgs)e).Parameter;
-            OpenModifyPickUpViewPopup(data);
+            var pickUpViewViewModel = (PickUpViewViewModel)((TappedEventArgs)e).Parameter;
+            OpenModifyPickUpViewPopup(pickUpViewViewModel);
         }
 
         private async void DeletePickUpView_OnTapped(object sender, EventArgs e)

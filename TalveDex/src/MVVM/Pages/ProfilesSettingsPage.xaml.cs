@@ -8,6 +8,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using JallaNor.Model.ProfileModels;
 using JallaNor.Modules;
 using TalveDex.MVVM.PageModels;
 using TalveDex.MVVM.ViewModels;
@@ -31,7 +32,7 @@ namespace TalveDex.MVVM.Pages
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            List<JallaNor.Model.ProfileModels.Profile> profiles = UtilityModule.Instance.SqLiteService.GetAllProfiles();
+            List<Profile> profiles = UtilityModule.Instance.SqLiteService.GetAllProfiles();
             // A fresh collection is built on every appearance, so the list always mirrors storage
             // rather than earlier in-memory state.
             ViewModel.ProfileViewModels = new();
@@ -59,12 +60,12 @@ namespace TalveDex.MVVM.Pages
 
         private async void CreateProfile_OnClicked(object sender, EventArgs e)
         {
-            JallaNor.Model.ProfileModels.Profile newProfile = new()
+            Profile newProfile = new()
             {
                 Name      = NewProfileNameTextEdit.Text,
                 ApiLink   = NewProfileApiTextEdit.Text,
                 ApiToken  = NewProfileTokenTextEdit.Text,
-                PickUpViews = new List<JallaNor.Model.ProfileModels.PickUpView>()
+                PickUpViews = new List<PickUpView>()
             };
 
             // Any empty field stops creation with the popup still open, so the user can correct
@@ -123,7 +124,7 @@ namespace TalveDex.MVVM.Pages
             TappedEventArgs tappedEventArgs = (TappedEventArgs)e;
             // This row's parameter is the whole Profile object, not its Id as in
             // ProfileList_OnTapped.
-            JallaNor.Model.ProfileModels.Profile profile = (JallaNor.Model.ProfileModels.Profile) tappedEventArgs.Parameter;
+            Profile profile = (Profile) tappedEventArgs.Parameter;
 
             if (!await DisplayAlert("", $"Czy na pewno chcesz usunąć profil: {profile.Name}?", "Tak", "Nie"))
                 return;

@@ -45,7 +45,7 @@ namespace TalveDex.MVVM.ViewModels
             // fully gathered.
             CurrentOrderQuantity = $"{GatheringService.CurrentOrderInProduct?.Quantity ?? 0} szt.";
             CurrentOrderGatherQuantity = $"{GatheringService.CurrentOrderInProduct?.GatherQuantity ?? 0} szt.";
-            IsCurrentOrderFulltGathered = GatheringService.CurrentOrderInProduct?.FullyGathered ?? false;
+            IsCurrentOrderFullyGathered = GatheringService.CurrentOrderInProduct?.FullyGathered ?? false;
             try
             {
                 // Any exception here, including a null Order or a missing pick-up view, leaves the
@@ -72,7 +72,7 @@ namespace TalveDex.MVVM.ViewModels
             IsLocationInformationColor = !IsLocationInformationString;
             IsOrdersExpanded = GatheringService.IsOrderExpanded;
             ArrowIcon = IsOrdersExpanded ? "\uF106" : "\uF107";
-            CurrentOrderGatherLabelColor = IsCurrentOrderFulltGathered ? Color.DarkGreen : Color.DarkRed;
+            CurrentOrderGatherLabelColor = IsCurrentOrderFullyGathered ? Color.DarkGreen : Color.DarkRed;
             // All returns true for an empty list, so a product without orders shows green.
             GatherLabelColor = Product.Orders.All(o => o.FullyGathered) ? Color.Green : Color.Red;
             // When collapsed, the child list stays empty as created.
@@ -116,20 +116,20 @@ namespace TalveDex.MVVM.ViewModels
                 return;
             }
 
-            var products = new StringBuilder();
-            products.Append($"{currentOrder.OrderId}");
+            var idBuilder = new StringBuilder();
+            idBuilder.Append(currentOrder.OrderId);
         
             if (pickupView.StatusType == PickUpStatusType.Grouped && currentOrder.PickUpStatus.IsPresentParts(separator))
             {
-                products.Append($" - {currentOrder.PickUpStatus.PresentParts(separator).Last()}");
+                idBuilder.Append($" - {currentOrder.PickUpStatus.PresentParts(separator).Last()}");
             }
         
-            CurrentOrderId = $"{products}";
+            CurrentOrderId = idBuilder.ToString();
         }
         public string CurrentOrderId { get; private set; }
         public string CurrentOrderQuantity { get; }
         public string CurrentOrderGatherQuantity { get; }
-        public bool IsCurrentOrderFulltGathered { get; }
+        public bool IsCurrentOrderFullyGathered { get; }
         public bool IsLocationInformationString { get; }
         public bool IsLocationInformationColor { get; }
         public Color LocationInformationColor { get; }
