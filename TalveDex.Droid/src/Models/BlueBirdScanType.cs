@@ -13,8 +13,8 @@ namespace TalveDex.Droid.Models
         {
             if (intent.Action != null && !intent.Action.Equals(ScanResultReceiver.Bbapi.ActionBarcodeCallbackDecodingData))
                 return 0;
-            int data2 = intent.GetIntExtra(ScanResultReceiver.Bbapi.ExtraIntData2, -1); ;
-            return BarcodeSymbologyPridarex.GetUniwersalSymbolBarcode(DeviceName.BlueBird, data2);
+            int symbology = intent.GetIntExtra(ScanResultReceiver.Bbapi.ExtraIntData2, -1);
+            return BarcodeSymbologyPridarex.GetUniwersalSymbolBarcode(DeviceName.BlueBird, symbology);
         }
 
         public string GetValue(Intent intent)
@@ -26,7 +26,7 @@ namespace TalveDex.Droid.Models
                 return value;
             }
 
-            value = System.Text.Encoding.Default.GetString(barcode);
+            value = Encoding.Default.GetString(barcode);
             if (value.Contains("�"))
             {
                 try

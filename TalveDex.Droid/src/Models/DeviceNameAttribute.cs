@@ -36,8 +36,8 @@ namespace TalveDex.Droid.Models
         {
             foreach (DeviceName value in Enum.GetValues(typeof(DeviceName)))
             {
-                var dna = GetFromEnum(value);
-                if (dna.Name == name.ToLower()) return value;
+                var attribute = GetFromEnum(value);
+                if (attribute.Name == name.ToLower()) return value;
             }
 
             return DeviceName.Other;

@@ -13,8 +13,8 @@ namespace TalveDex.Droid.Models
             if (originalBitmap == null) return null;
 
 
-            decimal originalHeight = decimal.Parse(originalBitmap.Height.ToString()),
-                originalWidth = decimal.Parse(originalBitmap.Width.ToString());
+            decimal originalHeight = originalBitmap.Height,
+                originalWidth = originalBitmap.Width;
 
             if (originalHeight < greaterSide && originalWidth < greaterSide)
             {
@@ -28,14 +28,12 @@ namespace TalveDex.Droid.Models
             if (originalHeight >= originalWidth) // height is greater side
             {
                 newHeight = greaterSide;
-                var newWidthFull =
-                    Math.Floor(originalWidth / originalHeight * (decimal) greaterSide);
-                newWidth = int.Parse(newWidthFull.ToString());
+                newWidth = (int)Math.Floor(originalWidth / originalHeight * greaterSide);
             }
             else // width is greater side
             {
                 newWidth = greaterSide;
-                newHeight = int.Parse(Math.Floor(originalHeight / originalWidth * (decimal) greaterSide).ToString());
+                newHeight = (int)Math.Floor(originalHeight / originalWidth * greaterSide);
             }
 
 

@@ -35,11 +35,11 @@ namespace TalveDex.Droid.Models
             return IsBusy;
         }
 
-        private void StartReading(string Key)
+        private void StartReading(string key)
         {
             if (IsBusy) return;
 
-            TemporaryPrefixRead += Key;
+            TemporaryPrefixRead += key;
 
             if (TemporaryPrefixRead.Length > Prefix.Length)
                 TemporaryPrefixRead = TemporaryPrefixRead.Substring(TemporaryPrefixRead.Length - Prefix.Length);

@@ -64,7 +64,7 @@ namespace TalveDex.Droid.Models
                 if (Page is not BasePage scanPage)
                     return; //no scanner page
 
-                if (Page is not IScannerPage sPage)
+                if (Page is not IScannerPage)
                     return;
 
                 scanPage.ServeScanResult(GetScanType(intent), GetValue(intent));

@@ -53,9 +53,9 @@ namespace TalveDex.Droid.Models
 
         private DeviceName DeviceName { get; }
 
-        public Scanner(Context cx, DeviceName deviceName)
+        public Scanner(Context context, DeviceName deviceName)
         {
-            _context = cx;
+            _context = context;
             DeviceName = deviceName;
 
             Open();
@@ -193,9 +193,7 @@ namespace TalveDex.Droid.Models
         public void ScanStart()
         {
             if (_context == null) return;
-            var key = KeyBarcodeStartscanAction;
-
-            var intent = new Intent(key);
+            var intent = new Intent(KeyBarcodeStartscanAction);
             _context.SendBroadcast(intent);
         }
 

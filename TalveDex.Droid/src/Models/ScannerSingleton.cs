@@ -10,11 +10,7 @@ namespace TalveDex.Droid.Models
 
         public ScanResultReceiver ScanResultReceiver { get; set; }
 
-        private static readonly Lazy<ScannerSingleton> Lazy = new Lazy<ScannerSingleton>(() =>
-        {
-            var g = new ScannerSingleton();
-            return g;
-        });
+        private static readonly Lazy<ScannerSingleton> Lazy = new Lazy<ScannerSingleton>(() => new ScannerSingleton());
 
         public static readonly ScannerSingleton Instance = Lazy.Value;
     }

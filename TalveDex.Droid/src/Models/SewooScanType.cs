@@ -8,8 +8,8 @@ namespace TalveDex.Droid.Models
     {
         public int GetScanTypeInt(Intent intent)
         {
-            int data = intent.GetIntExtra("type", 0);
-            return BarcodeSymbologyPridarex.GetUniwersalSymbolBarcode(DeviceName.Sewoo, data);
+            int symbology = intent.GetIntExtra("type", 0);
+            return BarcodeSymbologyPridarex.GetUniwersalSymbolBarcode(DeviceName.Sewoo, symbology);
         }
 
         public string GetValue(Intent intent)

@@ -7,8 +7,8 @@ namespace TalveDex.Droid.Models
     {
         public int GetScanTypeInt(Intent intent)
         {
-            int data = intent.GetIntExtra("symbolID", 0);
-            return BarcodeSymbologyPridarex.GetUniwersalSymbolBarcode(DeviceName.Zebra, data);
+            int symbology = intent.GetIntExtra("symbolID", 0);
+            return BarcodeSymbologyPridarex.GetUniwersalSymbolBarcode(DeviceName.Zebra, symbology);
         }
 
         public string GetValue(Intent intent)

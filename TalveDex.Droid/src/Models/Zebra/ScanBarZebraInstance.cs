@@ -4,7 +4,7 @@ namespace TalveDex.Droid.Models.Zebra
     {
         #region singleton
 
-        private static ScanBarZebraInstance _mOInstance;
+        private static ScanBarZebraInstance _instance;
         private static readonly object Padlock = new object();
 
         public IBarcodeScannerManager ScannerManager { get; set; }
@@ -13,13 +13,13 @@ namespace TalveDex.Droid.Models.Zebra
         {
             lock (Padlock)
             {
-                if (_mOInstance == null)
+                if (_instance == null)
                 {
-                    _mOInstance = new ScanBarZebraInstance();
+                    _instance = new ScanBarZebraInstance();
                 }
             }
 
-            return _mOInstance;
+            return _instance;
         }
 
         #endregion
