@@ -81,9 +81,9 @@ namespace JallaNor.Services
             }
             else
             {
-                var gatherProductsInformationList = UtilityModule.Instance.SqLiteService
+                var gatherProductsInformationList = UtilityModule.SqLiteService
                     .GetAllOrderProductGatherInformations()
-                    .Where(inf => inf.StatusId == UtilityModule.Instance.CurrentPickUpView.Status.PresentId)
+                    .Where(inf => inf.StatusId == UtilityModule.CurrentPickUpView.Status.PresentId)
                     .ToList();
 
                 foreach (var order in Orders)

@@ -122,9 +122,9 @@ namespace JallaNor.Services
             }
             else
             {
-                var gatherProductsInformationList = UtilityModule.Instance.SqLiteService
+                var gatherProductsInformationList = UtilityModule.SqLiteService
                     .GetAllOrderProductGatherInformations()
-                    .Where(inf => inf.StatusId == UtilityModule.Instance.CurrentPickUpView.Status.PresentId)
+                    .Where(inf => inf.StatusId == UtilityModule.CurrentPickUpView.Status.PresentId)
                     .ToList();
 
                 foreach (var product in Products)
@@ -161,7 +161,7 @@ namespace JallaNor.Services
             var results = new List<bool>();
             foreach (var orderId in orderIds)
             {
-                var result = await BaseLinkerModule.SetStatusZamowienia(orderId, UtilityModule.Instance.CurrentPickUpView.Status.TargetId);
+                var result = await BaseLinkerModule.SetStatusZamowienia(orderId, UtilityModule.CurrentPickUpView.Status.TargetId);
                 results.Add(result);
 
                 if (!result)

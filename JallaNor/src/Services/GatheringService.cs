@@ -110,7 +110,7 @@ namespace JallaNor.Services
       {
          if (UtilityModule.Instance.CurrentPickUpView.StatusType != PickUpStatusType.Grouped) { return true; }
 
-         List<Model.BaseLinker.ResponseBaselinkerOrderStatusGetListStatus> pickUpStatuses;
+         List<ResponseBaselinkerOrderStatusGetListStatus> pickUpStatuses;
          try
          {
             pickUpStatuses = await BaseLinkerModule.GetOrderStatusList("", "");
@@ -121,7 +121,7 @@ namespace JallaNor.Services
             return false;
          }
 
-         var presents = new List<Model.BaseLinker.ResponseBaselinkerOrderStatusGetListStatus>();
+         var presents = new List<ResponseBaselinkerOrderStatusGetListStatus>();
          foreach (var status in pickUpStatuses)
          {
             if (status.name.Split(new []{ UtilityModule.Instance.CurrentPickUpView.Profile.StatusSeparator }, StringSplitOptions.RemoveEmptyEntries)[0] == UtilityModule.Instance.CurrentPickUpView.Status.Present)
@@ -130,7 +130,7 @@ namespace JallaNor.Services
             }
          }
 
-         var targets = new List<Model.BaseLinker.ResponseBaselinkerOrderStatusGetListStatus>();
+         var targets = new List<ResponseBaselinkerOrderStatusGetListStatus>();
          foreach (var status in pickUpStatuses)
          {
             if (status.name.Split(new[] { UtilityModule.Instance.CurrentPickUpView.Profile.StatusSeparator }, StringSplitOptions.RemoveEmptyEntries)[0] == UtilityModule.Instance.CurrentPickUpView.Status.Target)
