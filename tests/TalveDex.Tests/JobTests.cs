@@ -200,7 +200,7 @@ namespace TalveDex.Tests
             Device.Invoke(settings, "CreateProfile_OnClicked", null, EventArgs.Empty);
             var page = Device.WaitForPage<ProfilePage>();
             Assert.Equal("Drugi sklep", Device.Run(() => page.ViewModel.ProfileName));
-            Device.Run(() => page.ViewModel.ProfileStatusSeparator = "|");
+            Device.Run(() => page.ViewModel.ProfileStatusSeparator = page.ViewModel.ProfileLocationInfoSeparator = "|");
 
             Device.Run(() => page.CreatePickUpView());
             Device.WaitFor(() => page.FindByName<DevExpress.XamarinForms.Popup.DXPopup>("PickUpViewPopup").IsOpen, "the view popup");
@@ -218,6 +218,21 @@ namespace TalveDex.Tests
             Device.Invoke(page, "AcceptPickUpViewPopup_Clicked", page.FindByName<SimpleButton>("PickUpViewAcceptButton"), EventArgs.Empty);
             Device.WaitFor(() => UtilityModule.Instance.SqLiteService.FindProfile(page.Profile.Id).PickUpViews
                 .Any(v => v.Name == "Kompletowanie B" && v.StatusType == PickUpStatusType.Grouped && v.Status.Target == "Spakowane"), "the saved view");
+
+            // Each opening of the saved profile, as a tap on the list does, saves it once from every
+            // edit field; those saves must not lose its views (more views make the saves overlap).
+            // An empty save is written after the ones started before it.
+            var saved = UtilityModule.Instance.SqLiteService.FindProfile(page.Profile.Id);
+            saved.PickUpViews.AddRange(Enumerable.Range(1, 100).Select(n => new PickUpView { Name = "Widok " + n, StatusType = PickUpStatusType.Standard, ListType = PickUpListType.AtOrders, Status = new PickUpStatus() }));
+            UtilityModule.Instance.SqLiteService.SaveProfile(saved).Wait();
+            for (var i = 0; i < 10; i++)
+            {
+                Device.GoTo($"/ProfilePage?profile_id={saved.Id}");
+                Device.WaitFor(() => Device.Shown != page, "the profile page again");
+                page = (ProfilePage)Device.Shown;
+                UtilityModule.Instance.SqLiteService.SaveProfiles(new Profile[0]).Wait();
+                Assert.Equal(101, UtilityModule.Instance.SqLiteService.FindProfile(saved.Id).PickUpViews.Count);
+            }
         }
 
         [Fact]

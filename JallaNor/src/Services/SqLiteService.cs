@@ -13,6 +13,9 @@ namespace JallaNor.Services
    {
       private SQLiteConnection Connection { get; }
 
+      // The connection's writes run one at a time, in the order they were started.
+      private TaskFactory Writes { get; } = new TaskFactory(new ConcurrentExclusiveSchedulerPair().ExclusiveScheduler);
+
       public SqLiteService(string dbFilePath)
       {
          Connection = new SQLiteConnection(dbFilePath, true);
@@ -34,24 +37,24 @@ namespace JallaNor.Services
 
       public async Task SaveProfiles(IEnumerable<Profile> profiles)
       {
-         await Task.Factory.StartNew(() => profiles.ToList()
+         await Writes.StartNew(() => profiles.ToList()
             .ForEach(p => Connection.InsertOrReplaceWithChildren(p, true)));
       }
 
       public async Task SaveProfile(Profile profile)
       {
-         await Task.Factory.StartNew(() => Connection.InsertOrReplaceWithChildren(profile, true));
+         await Writes.StartNew(() => Connection.InsertOrReplaceWithChildren(profile, true));
       }
 
       public async Task DeleteProfile(Profile profile)
       {
-         await Task.Factory.StartNew(() => Connection.Delete(profile, true));
+         await Writes.StartNew(() => Connection.Delete(profile, true));
       }
 
       public async Task SaveProfilesFromApi(RespSettings respSettings)
       {
-         try { await Task.Factory.StartNew(() => Connection.DeleteAll<Profile>()); } catch { }
-         try { await Task.Factory.StartNew(() => Connection.DeleteAll<PickUpView>()); } catch { }
+         try { await Writes.StartNew(() => Connection.DeleteAll<Profile>()); } catch { }
+         try { await Writes.StartNew(() => Connection.DeleteAll<PickUpView>()); } catch { }
 
          foreach (var apiProfile in respSettings.Profiles)
          {
@@ -130,23 +133,23 @@ namespace JallaNor.Services
 
       public async Task SaveOrderProductGatherInformations(IEnumerable<OrderProductGatherInformation> informations)
       {
-         await Task.Factory.StartNew(() => informations.ToList()
+         await Writes.StartNew(() => informations.ToList()
             .ForEach(i => Connection.InsertOrReplaceWithChildren(i, true)));
       }
 
       public async Task SaveOrderProductGatherInformation(OrderProductGatherInformation information)
       {
-         await Task.Factory.StartNew(() => Connection.InsertOrReplaceWithChildren(information, true));
+         await Writes.StartNew(() => Connection.InsertOrReplaceWithChildren(information, true));
       }
 
       public async Task DeleteOrderProductGatherInformation(OrderProductGatherInformation information)
       {
-         await Task.Factory.StartNew(() => Connection.Delete(information, true));
+         await Writes.StartNew(() => Connection.Delete(information, true));
       }
 
       public async Task DeleteOrderProductGatherInformations(IEnumerable<OrderProductGatherInformation> informations)
       {
-         await Task.Factory.StartNew(() => informations.ToList()
+         await Writes.StartNew(() => informations.ToList()
             .ForEach(i => Connection.Delete(i, true)));
       }
 
@@ -162,23 +165,23 @@ namespace JallaNor.Services
 
       public async Task SaveProductImageInformations(IEnumerable<ProductImageInformation> productImageInformations)
       {
-         await Task.Factory.StartNew(() => productImageInformations.ToList()
+         await Writes.StartNew(() => productImageInformations.ToList()
             .ForEach(i => Connection.InsertOrReplaceWithChildren(i, true)));
       }
 
       public async Task SaveProductImageInformation(ProductImageInformation productImageInformation)
       {
-         await Task.Factory.StartNew(() => Connection.InsertOrReplaceWithChildren(productImageInformation, true));
+         await Writes.StartNew(() => Connection.InsertOrReplaceWithChildren(productImageInformation, true));
       }
 
       public async Task DeleteProductImageInformation(ProductImageInformation productImageInformation)
       {
-         await Task.Factory.StartNew(() => Connection.Delete(productImageInformation, true));
+         await Writes.StartNew(() => Connection.Delete(productImageInformation, true));
       }
 
       public async Task DeleteProductImageInformations(IEnumerable<ProductImageInformation> productImageInformations)
       {
-         await Task.Factory.StartNew(() => productImageInformations.ToList()
+         await Writes.StartNew(() => productImageInformations.ToList()
             .ForEach(i => Connection.Delete(i, true)));
       }
    }
